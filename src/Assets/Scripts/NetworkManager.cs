@@ -1,0 +1,45 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+
+namespace SplashRoyale {
+public class NetworkManager : MonoBehaviour
+{
+    [NonSerialized]
+    public NetworkManager Instance;
+    UdpClient UdpClient;
+    public int Port;
+    public string RemoteIp;
+    void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this;
+            UdpClient = new UdpClient();
+        }
+    }
+    // Start is called before the first frame update
+    void Start()
+    {
+        UdpClient.Connect(RemoteIp, Port);
+        //Sends a message to the host to say that I'm here
+        byte[] sendBytes = Encoding.ASCII.GetBytes("Is anybody there?");
+        UdpClient.Send(sendBytes, sendBytes.Length);
+        //IPEndPoint object will allow us to read datagrams sent from any source.
+        IPEndPoint RemoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
+        // Blocks until a message returns on this socket from a remote host.
+        Byte[] receiveBytes = UdpClient.Receive(ref RemoteIpEndPoint);
+        string returnData = Encoding.ASCII.GetString(receiveBytes);
+
+        // uses the IPEndPoint object to determine which of these two hosts responded.
+        Debug.Log("This is the message you received " +
+                    returnData.ToString());
+        Debug.Log("This message was sent from " +
+                    RemoteIpEndPoint.Address.ToString() +
+                    " on their port number " +
+                    RemoteIpEndPoint.Port.ToString());
+    }
+}
+}

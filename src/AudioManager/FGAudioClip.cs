@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class FGAudioClip
+{
+    public AudioClip audioClip;
+    public int maxSimultaneous = -1;
+}

@@ -1,0 +1,200 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading;
+using System.IO;
+
+public class FGAsyncFile
+{
+    System.Threading.ThreadPriority priority = System.Threading.ThreadPriority.Normal;
+
+    private byte[] data;
+    private string path;
+    private bool busy = false;
+    private bool done = false;
+
+    public FGAsyncFile()
+    {
+    }
+    public void SetPriority(System.Threading.ThreadPriority priority)
+    {
+        this.priority = priority;
+    }
+    public void WriteCurrentData(string path)
+    {
+        WriteBytes(path, data);
+    }
+    public void WriteBytes(string path, byte[] bytes)
+    {
+        data = null;
+        busy = true;
+        this.path = path;
+        data = bytes;
+        ThreadPool.QueueUserWorkItem(ThreadWriteBytes);
+    }
+
+    private void ThreadWriteBytes(object stateInfo)
+    {
+
+        Thread.CurrentThread.Priority = this.priority;
+        try {
+
+            Directory.CreateDirectory(Directory.GetParent(path).ToString());
+            File.WriteAllBytes(path, data);
+
+        }
+        catch (Exception)
+        {
+        }
+
+        done = true;
+        busy = false;
+    }
+
+    public void ReadBytes(string path)
+    {
+        data = null;
+        this.path = path;
+        ThreadPool.QueueUserWorkItem(ThreadReadyBytes);
+    }
+    private void ThreadReadyBytes(object stateInfo)
+    {
+
+        Thread.CurrentThread.Priority = this.priority;
+
+        try
+        {
+            byte[] bytes = File.ReadAllBytes(path);
+            data = bytes;
+
+        }
+        catch (System.IO.IOException)
+        {
+        }
+
+
+        done = true;
+        busy = false;
+    }
+    public void Dispose()
+    {
+        data = null;
+    }
+    public bool IsBusy()
+    {
+        return busy;
+    }
+    public bool IsDone()
+    {
+        return done;
+    }
+    public bool ContainData()
+    {
+        return (data != null);
+    }
+    public byte[] GetData()
+    {
+        return data;
+    }
+
+    public void SetData(byte[] data)
+    {
+        this.data = data;
+    }
+
+}
+
+public abstract class FGAsyncTask
+{
+
+    public enum AsyncTaskState
+    {
+        READY,
+        RUNNING
+    }
+
+    private AsyncTaskState currentTaskState = AsyncTaskState.READY;
+    private MonoBehaviour executor;
+    private Thread thread;
+    private System.Threading.ThreadPriority priority;
+    IEnumerator RoutineTaskContainer;
+    IEnumerator RoutineTask;
+
+    protected abstract void AsyncThread(); // Call by thread, don't mess with unity rendering and unity engine (might crash!)
+    protected abstract IEnumerator OnMainThread(); // StartCoroutine(onMainThread()) in mono behaviour start.
+    protected abstract void OnAbort();
+
+    public FGAsyncTask(MonoBehaviour gameObjectExecutor)
+    {
+        executor = gameObjectExecutor;
+    }
+
+    public FGAsyncTask(MonoBehaviour gameObjectExecutor , System.Threading.ThreadPriority priority)
+    {
+        executor = gameObjectExecutor;
+        this.priority = priority;
+    }
+
+    public void start()
+    {
+        if (GetState() == AsyncTaskState.RUNNING)
+        {
+            return;
+        }
+        currentTaskState = AsyncTaskState.RUNNING;
+
+        thread = new System.Threading.Thread(ProcessAsyncThread);
+        thread.Priority = this.priority;
+        thread.Start();
+        executor.StartCoroutine(RoutineTaskContainer = RoutineMainThread());
+    }
+
+    public void Abort()
+    {
+        if (GetState() == AsyncTaskState.READY)
+        {
+            return;
+        }
+        if(RoutineTaskContainer != null)
+            executor.StopCoroutine(RoutineTaskContainer);
+        RoutineTaskContainer = null;
+        RoutineTask = null;
+        if (thread != null)
+            thread.Abort();
+        thread = null;
+        this.OnAbort();
+        currentTaskState = AsyncTaskState.READY;
+    }
+
+    public AsyncTaskState GetState()
+    {
+        return currentTaskState;
+    }
+
+    public System.Threading.Thread GetAsyncThread()
+    {
+        return thread;
+    }
+
+    private void ProcessAsyncThread()
+    {
+        this.AsyncThread();
+        thread = null;
+        if (RoutineTask == null)
+        {
+            currentTaskState = AsyncTaskState.READY;
+        }
+    }
+
+    private IEnumerator RoutineMainThread()
+    {
+        RoutineTask = this.OnMainThread();
+        yield return RoutineTask;
+        RoutineTask = null;
+        if (thread == null)
+        {
+            currentTaskState = AsyncTaskState.READY;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SplashRoyale
+{
+    class PlayerStats : ScriptableObject
+    {
+        
+    }
+}

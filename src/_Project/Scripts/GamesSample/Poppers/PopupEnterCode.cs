@@ -1,0 +1,180 @@
+using UnityEngine;
+ using UnityEngine.UI;
+ using System;
+ using cvp;
+ 
+ public class PopupEnterCode : PopupAlertInputText
+ {
+     public Text messageInfo;
+     string codeDisplay;
+     string textKeyboard = string.Empty;
+     bool keyboardOpen = false;
+     TouchScreenKeyboard keyBoard;
+     Vector2 positionKeyboardShow;
+     Vector2 positionKeyboardHide;
+     bool positionIsFound = false;
+     public GameObject keyboardBackground;
+     protected UnityEngine.Events.UnityAction previewCallback;
+     protected UnityEngine.Events.UnityAction closeCallback;
+ 
+     private void Start()
+     {
+         base.Start();
+     }
+ 
+     public void SetMessageInfo(string messageInfo)
+     {
+         this.messageInfo.text = messageInfo;
+     }
+ 
+     public void DisplayOfCodeInTheInpuflied(int nbLettersGroup, int nbLettersMax)
+     {
+         int nbSpace = (nbLettersMax / nbLettersGroup) - 1;
+         inputField.characterLimit = nbLettersMax - nbSpace;
+         inputField.onValueChanged.AddListener((val) => 
+         {
+             FormattingInpuflied(nbLettersGroup);
+         });
+     }
+ 
+     private void FormattingInpuflied(int nbLettersGroup)
+     {
+         string formattingInpuflied = string.Empty;
+         for (int i = 0; i < codeDisplay.Length; i++)
+         {
+             if (i < 4 || (i > 4 && i < 8) || (i > 8 && i < 12))
+             {
+                 formattingInpuflied += codeDisplay[i];
+             }
+             else if (i == 4 || i == 8)
+             {
+                 formattingInpuflied += " ";
+                 formattingInpuflied += codeDisplay[i];
+             }
+         }
+ 
+         inputField.text = formattingInpuflied;
+     }
+ 
+     public void ShowKeyboard()
+     {
+         keyboardOpen = true;
+         keyBoard = TouchScreenKeyboard.Open(textKeyboard, TouchScreenKeyboardType.NamePhonePad, false, false, false, false, inputField.text);
+     }
+ 
+     public void CloseKeyboard()
+     {
+         keyboardOpen = false;
+         codeDisplay = keyBoard.text;
+         inputField.text = codeDisplay;
+     }
+ 
+     private void Update()
+     {
+         if (Input.GetKeyDown(KeyCode.Escape))
+         {
+             CloseKeyboard();
+         }
+ 
+         if (keyBoard != null && keyBoard.done)
+         {
+             CloseKeyboard();
+         }
+         base.Update();
+     }
+ 
+     private void OnGUI()
+     {
+         if (keyboardOpen)
+         {
+             Event letterPress = Event.current;
+             if (letterPress.type == EventType.KeyDown && letterPress.isKey)
+             {
+                 KeyPressedEventHandler(letterPress);
+             }
+             if (letterPress.keyCode == KeyCode.Escape)
+             {
+                 CloseKeyboard();
+             }
+         }
+     }
+ 
+     private void KeyPressedEventHandler(Event letter)
+     {
+         if ((letter.keyCode >= KeyCode.A && letter.keyCode <= KeyCode.Z) || (letter.keyCode >= KeyCode.Alpha0 && letter.keyCode <= KeyCode.Alpha9))
+         {
+             if (WithoutSpace(inputField.text).Length < inputField.characterLimit)
+             {
+                 codeDisplay += letter.keyCode;
+                 inputField.text = codeDisplay;
+             }
+         }
+         if (letter.keyCode == KeyCode.Backspace && inputField.text.Length != 0)
+         {
+             codeDisplay = codeDisplay.Substring(0, codeDisplay.Length - 1);
+             inputField.text = codeDisplay;
+         }
+         if (int.TryParse(letter.keyCode.ToString(), out int val))
+         {
+             if (val == 10)
+             {
+                 CloseKeyboard();
+             }
+         }
+     }
+ 
+     private string WithoutSpace(string withSpace)
+     {
+         return withSpace.Replace(" ", string.Empty);
+     }
+ 
+     #region  popup template
+     public override void CloseWithBackButton()
+     {
+         if (previewCallback != null)
+             previewCallback();
+         else if (closeCallback != null)
+             closeCallback();
+         Close(false, false);
+     }
+ 
+     public static PopupEnterCode Create()
+     {
+         PopupEnterCode popup = Instantiate(ConnectionPopupTemplateBehaviour.instance.defaultTemplate.defaultPopupEnterCode);
+         popup.name = "Popup Enter Code";
+         return popup;
+     }
+ 
+     public static PopupEnterCode Show(string title, string messageText, string confirmTitleButton, string messageInfo,
+         UnityEngine.Events.UnityAction confirmCallBack, UnityEngine.Events.UnityAction previewCallback, UnityEngine.Events.UnityAction closeCallback= null, bool force = false)
+     {
+         PopupEnterCode result = PopupEnterCode.Create();
+         Show(result, title, messageText, confirmTitleButton, messageInfo, confirmCallBack, previewCallback, closeCallback, force);
+         return result;
+     }
+ 
+     private static void Show(PopupEnterCode popup, string title, string messageText,
+         string confirmTitleButton, string messageInfo, UnityEngine.Events.UnityAction confirmCallBack,
+         UnityEngine.Events.UnityAction previewCallback, UnityEngine.Events.UnityAction closeCallback= null, bool force = false)
+     {
+         popup.SetTitle(title);
+         popup.SetMessage(messageText);
+         popup.SetConfirmText(confirmTitleButton);
+         popup.SetMessageInfo(messageInfo);
+         popup.SetConfirmCallback(confirmCallBack);
+         popup.previewCallback = previewCallback;
+         popup.closeCallback = closeCallback;
+         if (previewCallback != null)
+         {
+             popup.SetPreviewButton(previewCallback);
+         }
+         else
+         {
+             popup.backButton.gameObject.SetActive(false);
+         }
+         popup.SetCloseCallback(closeCallback);
+         popup.SetForced(force);
+         popup.Show();
+     }
+     #endregion
+ }

@@ -1,0 +1,94 @@
+// Stand-in for UnityEngine (Unity's engine API): Camera (top-down screen mapping) and plain renderers, materials, sprites.
+using System.Linq;
+
+namespace UnityEngine
+{
+    // Screen <-> world as a top-down orthographic view of the XZ plane, centred on the camera's x/z,
+    // the screen height covering 2 * orthographicSize world units; a screen point's z is the depth below the camera.
+    public partial class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public Color backgroundColor { get; set; }
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        float UnitsPerPixel => 2f * orthographicSize / Screen.height;
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y - p.z, c.z + (p.y - Screen.height / 2f) * UnitsPerPixel);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(Screen.width / 2f + (w.x - c.x) / UnitsPerPixel, Screen.height / 2f + (w.z - c.z) / UnitsPerPixel, c.y - w.y);
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Color color { get; set; } = Color.white;
+        public Shader shader { get; set; }
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { color = source.color; shader = source.shader; name = source.name; }
+    }
+
+    // Each renderer has its own material instance, as Renderer.material gives in Unity.
+    public class Renderer : Component
+    {
+        Material materialField;
+        public bool enabled { get; set; } = true;
+        public Material material
+        {
+            get => materialField ?? (materialField = new Material());
+            set => materialField = value;
+        }
+        public Material sharedMaterial { get => material; set => material = value; }
+    }
+    public class MeshRenderer : Renderer { }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[2];
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public bool useWorldSpace { get; set; } = true;
+        public int positionCount
+        {
+            get => positions.Length;
+            set => System.Array.Resize(ref positions, value);
+        }
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+        public Vector3 GetPosition(int index) => positions[index];
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public float time { get; set; } = 5f;
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public partial class Sprite : Object
+    {
+        public Rect rect { get; internal set; }
+        public Vector2 pivot { get; internal set; }
+    }
+}

@@ -1,0 +1,177 @@
+// Stand-in for UnityEngine (Unity's engine API): Transform and RectTransform (hierarchy, local and world space).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal Transform parentField;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 localPositionField;
+        Quaternion localRotationField = Quaternion.identity;
+        Vector3 localScaleField = Vector3.one;
+
+        public Vector3 localPosition { get => localPositionField; set => localPositionField = value; }
+        public Quaternion localRotation { get => localRotationField; set => localRotationField = value; }
+        public Vector3 localScale { get => localScaleField; set => localScaleField = value; }
+        public Vector3 localEulerAngles { get => localRotationField.eulerAngles; set => localRotationField = Quaternion.Euler(value); }
+
+        public Vector3 position
+        {
+            get => parentField == null ? localPositionField : parentField.TransformPoint(localPositionField);
+            set => localPositionField = parentField == null ? value : parentField.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => parentField == null ? localRotationField : parentField.rotation * localRotationField;
+            set => localRotationField = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField);
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.LookRotation(Vector3.Cross(value, Vector3.up), Vector3.up); }
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = localPositionField + localRotationField * Vector3.Scale(localScaleField, p);
+            return parentField == null ? v : parentField.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            if (parentField != null) p = parentField.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(localRotationField) * (p - localPositionField);
+            return Divide(v, localScaleField);
+        }
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
+        static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
+
+        public void Translate(Vector3 v) => position += TransformDirection(v);
+        public void Translate(Vector3 v, Space space) => position += space == Space.Self ? TransformDirection(v) : v;
+        public void Rotate(Vector3 euler) => localRotationField = localRotationField * Quaternion.Euler(euler);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+        public void LookAt(Transform target) => LookAt(target.position);
+        public void LookAt(Vector3 worldPosition)
+        {
+            if ((worldPosition - position).sqrMagnitude > 0) rotation = Quaternion.LookRotation(worldPosition - position);
+        }
+        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+
+        // ---- hierarchy ----
+        public Transform parent { get => parentField; set => SetParent(value, true); }
+        public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
+        public bool hasChanged { get; set; }
+
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentField) return;
+            GameObject go = gameObject;
+            bool before = go.activeInHierarchy;
+            Transform old = parentField;
+            SetParentNoNotify(p, worldPositionStays);
+            old?.ChildrenChanged();
+            p?.ChildrenChanged();
+            if (before != go.activeInHierarchy)
+            {
+                if (before) Host.Deactivate(go);
+                else Host.Activate(go);
+            }
+        }
+        internal void SetParentNoNotify(Transform p, bool worldPositionStays)
+        {
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            parentField?.children.Remove(this);
+            parentField = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                localScaleField = p == null ? scale : Divide(scale, p.lossyScale);
+            }
+        }
+        internal void ChildrenChanged()
+        {
+            if (!destroyed) Host.SendToObject(gameObject, "OnTransformChildrenChanged");
+        }
+        public void DetachChildren()
+        {
+            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
+        }
+
+        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
+        public void SetSiblingIndex(int index)
+        {
+            if (parentField == null) return;
+            List<Transform> list = parentField.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+            parentField.ChildrenChanged();
+        }
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        // Direct children by name; a path "a/b" descends (inactive children are found too, as in Unity).
+        public Transform Find(string n) => Find(n, false);
+        internal Transform Find(string n, bool includeSelf)
+        {
+            string[] parts = n.Split('/');
+            Transform t = this;
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (i == 0 && includeSelf) { if (t.name != parts[0]) return null; continue; }
+                t = t.children.Find(c => c.name == parts[i]);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        // Walks the children by index, like Unity's enumerator.
+        public IEnumerator GetEnumerator()
+        {
+            for (int i = 0; i < children.Count; i++) yield return children[i];
+        }
+    }
+
+    // A UI box. Its world position is its point on screen; rect comes from sizeDelta and pivot.
+    public partial class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
+        public Vector2 anchoredPosition
+        {
+            get => new Vector2(localPosition.x, localPosition.y);
+            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+        }
+        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+    }
+
+    public enum Space { World = 0, Self = 1 }
+}

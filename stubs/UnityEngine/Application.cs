@@ -43,7 +43,7 @@ namespace UnityEngine
 
         internal static void Raise(string condition, string stackTrace, LogType type)
         {
-            string prefix = type == LogType.Log ? "" : type + ": ";
+            string prefix = type == LogType.Log || type == LogType.Exception ? "" : type + ": ";
             Console.WriteLine(prefix + condition + (type == LogType.Exception ? "\n" + stackTrace : ""));
             try { logMessageReceived?.Invoke(condition, stackTrace, type); }
             catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e); }

@@ -20,10 +20,7 @@ namespace UnityEngine
         double endTime = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying => endTime >= 0 && (loop || Time.timeValue < endTime);
         public float time => isPlaying && clip != null ? (float)(Time.timeValue - (endTime - clip.length)) : 0f;
         public int timeSamples
@@ -34,8 +31,12 @@ namespace UnityEngine
         public void Play() { endTime = Time.timeValue + (clip != null ? clip.length : 0); }
         public void Stop() { endTime = -1; }
         public void Pause() { endTime = -1; }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
+        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
+        public void PlayOneShot(AudioClip oneShot, float volumeScale)
+        {
+            if (oneShot != null && !loop) endTime = System.Math.Max(endTime, Time.timeValue + oneShot.length);
+        }
+        void OnDisable() => Stop();
     }
 
     // Keeps its parameters.

@@ -206,7 +206,9 @@ namespace UnityEngine
         // ---- destroy ----
         internal static void ScheduleDestroy(Object obj, float time)
         {
-            if (!pendingDestroys.Any(d => ReferenceEquals(d.obj, obj))) pendingDestroys.Add((obj, time));
+            int i = pendingDestroys.FindIndex(d => ReferenceEquals(d.obj, obj));
+            if (i < 0) pendingDestroys.Add((obj, time));
+            else if (time < pendingDestroys[i].time) pendingDestroys[i] = (obj, time);
         }
 
         internal static void DestroyNow(Object obj)

@@ -64,10 +64,19 @@ namespace UnityEngine
             GameObject clone = Cloner.CloneHierarchy(source, objectMap);
             clone.name = source.name + "(Clone)";
             foreach (var pair in objectMap.ToList())
-                if (pair.Key is Object && !(pair.Key is GameObject) && !(pair.Key is Transform))
+                if (pair.Key is Component)
                     Cloner.CopyFields(pair.Key, pair.Value, objectMap);
-            Transform t = clone.transform;
+            Transform t = clone.transform, st = source.transform;
+            t.localPosition = st.position;
+            t.localRotation = st.rotation;
+            t.localScale = st.lossyScale;
             if (parent != null) t.SetParentNoNotify(parent, worldPositionStays);
+            if (parent != null && !worldPositionStays)
+            {
+                t.localPosition = st.localPosition;
+                t.localRotation = st.localRotation;
+                t.localScale = st.localScale;
+            }
             if (pose.HasValue) { t.position = pose.Value.Item1; t.rotation = pose.Value.Item2; }
             if (parent != null) parent.ChildrenChanged();
             if (clone.activeInHierarchy) Host.Activate(clone);

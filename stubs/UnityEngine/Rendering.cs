@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine (Unity's engine API): Camera (top-down screen mapping) and plain renderers, materials, sprites.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -7,7 +8,16 @@ namespace UnityEngine
     // the screen height covering 2 * orthographicSize world units; a screen point's z is the depth below the camera.
     public partial class Camera : Behaviour
     {
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        static readonly List<Camera> cameras = new List<Camera>();
+        public Camera() { cameras.Add(this); }
+        public static Camera main
+        {
+            get
+            {
+                cameras.RemoveAll(c => c.destroyed);
+                return cameras.FirstOrDefault(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
+            }
+        }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;

@@ -18,17 +18,18 @@ namespace UnityEngine
         internal static float MaxAbs(Vector3 v) => Mathf.Max(Mathf.Abs(v.x), Mathf.Max(Mathf.Abs(v.y), Mathf.Abs(v.z)));
 
         // Spheres are spheres, boxes are boxes aligned with the world axes.
-        internal bool Overlaps(Vector3 c, float r)
+        internal bool Overlaps(Vector3 c, float r) => Overlap(Center, Extents, IsSphere, c, Vector3.one * r, true);
+        internal static bool Overlap(Vector3 ca, Vector3 ea, bool sa, Vector3 cb, Vector3 eb, bool sb)
         {
-            if (IsSphere) return (Center - c).sqrMagnitude <= (Radius + r) * (Radius + r);
-            Vector3 closest = Vector3.Max(Center - Extents, Vector3.Min(c, Center + Extents));
-            return (closest - c).sqrMagnitude <= r * r;
-        }
-        internal bool Overlaps(Collider o)
-        {
-            if (o.IsSphere) return Overlaps(o.Center, o.Radius);
-            if (IsSphere) return o.Overlaps(Center, Radius);
-            Vector3 d = Center - o.Center, e = Extents + o.Extents;
+            if (sa && sb) return (ca - cb).sqrMagnitude <= (ea.x + eb.x) * (ea.x + eb.x);
+            if (sa || sb)
+            {
+                Vector3 c = sa ? ca : cb, bc = sa ? cb : ca, be = sa ? eb : ea;
+                float r = sa ? ea.x : eb.x;
+                Vector3 closest = Vector3.Max(bc - be, Vector3.Min(c, bc + be));
+                return (closest - c).sqrMagnitude <= r * r;
+            }
+            Vector3 d = ca - cb, e = ea + eb;
             return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
         }
     }
@@ -132,13 +133,15 @@ namespace UnityEngine
             }
 
             List<Collider> cols = Colliders();
+            var centers = cols.Select(c => c.Center).ToArray();
+            var extents = cols.Select(c => c.Extents).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
                     if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject) continue;
-                    if (!a.Overlaps(b)) continue;
+                    if (!Collider.Overlap(centers[i], extents[i], a.IsSphere, centers[j], extents[j], b.IsSphere)) continue;
                     Rigidbody ra = a.attachedRigidbody;
                     if (ra == null || ra != b.attachedRigidbody) now.Add((a, b));
                 }

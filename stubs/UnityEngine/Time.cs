@@ -29,6 +29,7 @@ namespace UnityEngine
             frameCount = 0;
             timeValue = unscaledValue = 0;
             timeScale = 1f;
+            fixedDeltaTime = 0.02f;
         }
     }
 

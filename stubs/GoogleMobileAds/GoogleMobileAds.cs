@@ -1,0 +1,198 @@
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api, AdMob): no ad network; an ad loads at
+// once (OnAdLoaded raised inside LoadAd), shows and closes at once, raising the events the game listens to.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+
+    public class AdSize
+    {
+        public const int FullWidth = -1;
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        public AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public static class MobileAds
+    {
+        public static bool Initialized { get; private set; }
+
+        public static void Initialize(string appId)
+        {
+            Initialized = true;
+        }
+    }
+
+    public class BannerView
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        public string AdUnitId { get; private set; }
+        public AdSize Size { get; private set; }
+        public AdPosition Position { get; private set; }
+        public bool IsShown { get; private set; }
+
+        public BannerView(string adUnitId, AdSize size, AdPosition position)
+        {
+            AdUnitId = adUnitId;
+            Size = size;
+            Position = position;
+        }
+
+        // A loaded banner shows itself, as AdMob's does.
+        public void LoadAd(AdRequest request)
+        {
+            IsShown = true;
+            if (OnAdLoaded != null)
+            {
+                OnAdLoaded(this, EventArgs.Empty);
+            }
+        }
+
+        public void Hide()
+        {
+            IsShown = false;
+        }
+
+        public void Destroy()
+        {
+            IsShown = false;
+        }
+    }
+
+    public class InterstitialAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        private bool loaded;
+
+        public string AdUnitId { get; private set; }
+
+        public InterstitialAd(string adUnitId)
+        {
+            AdUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            if (OnAdLoaded != null)
+            {
+                OnAdLoaded(this, EventArgs.Empty);
+            }
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            if (OnAdClosed != null)
+            {
+                OnAdClosed(this, EventArgs.Empty);
+            }
+        }
+
+        public void Destroy()
+        {
+            loaded = false;
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        private static RewardBasedVideoAd instance;
+
+        public static RewardBasedVideoAd Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new RewardBasedVideoAd();
+                }
+                return instance;
+            }
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        private bool loaded;
+
+        private RewardBasedVideoAd() { }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            loaded = true;
+            if (OnAdLoaded != null)
+            {
+                OnAdLoaded(this, EventArgs.Empty);
+            }
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        // The video plays through at once: rewarded, then closed.
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            if (OnAdRewarded != null)
+            {
+                OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+            }
+            if (OnAdClosed != null)
+            {
+                OnAdClosed(this, EventArgs.Empty);
+            }
+        }
+    }
+}

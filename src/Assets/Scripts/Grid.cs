@@ -49,7 +49,7 @@ namespace SplashRoyale
             float zMax = ZTopBorder;
                 if (info.Type != GameConstants.CARD_TYPE.SPELL)
                 {
-                    float f = (info.Type == GameConstants.CARD_TYPE.CHARACTER) ? GameConstants.UNIT_SPAWN_ZONE_SIZE / 2f : GameConstants.BUILDING_SPAWN_ZONE_SIZE;
+                    float f = (info.Type == GameConstants.CARD_TYPE.UNIT) ? GameConstants.UNIT_SPAWN_ZONE_SIZE / 2f : GameConstants.BUILDING_SPAWN_ZONE_SIZE;
                     zMax = ZBottomBorder + Height * f;
                 }
 

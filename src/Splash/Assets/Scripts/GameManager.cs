@@ -298,6 +298,7 @@ namespace SplashRoyale
             MatchMaker.Instance.OnStartGame();
 
             GamesCount++;
+            LastGameTime = DateTime.UtcNow;
             GameSaveManager.Instance.Save();
             IsGameRunning = true;
         }

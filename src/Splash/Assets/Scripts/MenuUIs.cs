@@ -1,0 +1,9 @@
+namespace SplashRoyale
+{
+    public enum MenuUIs
+    {
+        MainMenu,
+        GameMenu,
+        EndGameMenu
+    }
+}

@@ -1,0 +1,8 @@
+namespace SplashRoyale
+{
+    public enum TYPE_CURRENCY
+    {
+        SOFT,
+        HARD
+    }
+}

@@ -89,7 +89,7 @@ public class PopupPurchaseSoft : PopupAlert
     public static PopupPurchaseSoft Show(string title, string message, int _hardAmountToConvert, int _softAmountToReceive, int imageIndex, bool isBestOffer, UnityAction confirmCallback = null, UnityAction closeCallback = null, bool force = false)
     {
         PopupPurchaseSoft popupConfirm = Create();
-        Show(popupConfirm, title, message, _softAmountToReceive, _hardAmountToConvert, imageIndex, isBestOffer, confirmCallback, closeCallback, force);
+        Show(popupConfirm, title, message, _hardAmountToConvert, _softAmountToReceive, imageIndex, isBestOffer, confirmCallback, closeCallback, force);
         return popupConfirm;
     }
     //-------------------------------------------------------

@@ -30,6 +30,17 @@ public class DefaultStoreWindow : MonoBehaviour {
 
 	protected ICollection<StoreProductInfo> lastLoadedProducts;  
 
+    void Awake()
+    {
+        Messenger.AddListener<ICollection<StoreProductInfo>>(Store.PURCHASE_READY, Load);
+        LoadHardToSoftConversionProducts(RemoteSettingsManager.GetJSON("HARD_TO_SOFT_PRODUCTS"));
+    }
+
+    void OnDestroy()
+    {
+        Messenger.RemoveListener<ICollection<StoreProductInfo>>(Store.PURCHASE_READY, Load);
+    }
+
     public virtual void Load(ICollection<StoreProductInfo> products){
 
 		

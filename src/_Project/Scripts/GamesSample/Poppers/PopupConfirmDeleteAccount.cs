@@ -1,6 +1,5 @@
 using UnityEngine;
  using UnityEngine.UI;
- using cvp;
  
  public class PopupConfirmDeleteAccount : PopupConfirm
  {

@@ -1,0 +1,1 @@
+public delegate void IGameSaverOnLoad(bool success, GameSnapshotBase snapshot);

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<string, Dictionary<Type, MethodInfo>> messages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
         static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
         static string persistentDataPath;
 
@@ -44,26 +44,28 @@ namespace UnityEngine
             Time.Advance();
             Input.BeginFrame(pendingKeys);
             pendingKeys.Clear();
-            foreach (Component c in Live())
+            var all = new List<Component>();
+            foreach (GameObject go in objects) all.AddRange(go.components);
+            foreach (Component c in all)
                 if (c is Behaviour b && b.enableCalled && !b.started && !b.destroyed)
                 {
                     b.started = true;
                     Send(b, "Start");
                 }
-            Pass("FixedUpdate");
+            Pass(all, "FixedUpdate");
             Physics.Step();
-            foreach (Component c in Live())
-                if (c is AI.NavMeshAgent agent && agent.isActiveAndEnabled) agent.Move(Time.deltaTime);
-            Pass("Update");
+            foreach (Component c in all)
+                if (c is AI.NavMeshAgent agent && agent.enableCalled && !agent.destroyed) agent.Move(Time.deltaTime);
+            Pass(all, "Update");
             ResumeCoroutines(false);
-            Pass("LateUpdate");
+            Pass(all, "LateUpdate");
             foreach (Event e in Input.Events())
             {
                 Event.current = e;
-                Pass("OnGUI");
+                Pass(all, "OnGUI");
             }
             Event.current = new Event { type = EventType.Repaint };
-            Pass("OnGUI");
+            Pass(all, "OnGUI");
             ResumeCoroutines(true);
             for (int n = 0; n < 100; n++)
             {
@@ -74,19 +76,11 @@ namespace UnityEngine
             }
         }
 
-        // Every component of every active object, in creation order (a snapshot).
-        static List<Component> Live()
+        // Started, enabled behaviours of active objects (enableCalled: OnEnable ran and OnDisable did not since).
+        static void Pass(List<Component> all, string message)
         {
-            var list = new List<Component>();
-            foreach (GameObject go in objects.ToArray())
-                if (go.activeInHierarchy) list.AddRange(go.components);
-            return list;
-        }
-
-        static void Pass(string message)
-        {
-            foreach (Component c in Live())
-                if (c is Behaviour b && b.started && !b.destroyed && b.isActiveAndEnabled && FindMessage(c.GetType(), message) != null)
+            foreach (Component c in all)
+                if (c is Behaviour b && b.enableCalled && b.started && !b.destroyed && FindMessage(c.GetType(), message) != null)
                     Send(b, message);
         }
 
@@ -133,14 +127,15 @@ namespace UnityEngine
         // ---- messages: found by name on the most derived declaration, private or not ----
         internal static MethodInfo FindMessage(Type type, string name)
         {
-            if (messages.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (!messages.TryGetValue(name, out var byType)) messages[name] = byType = new Dictionary<Type, MethodInfo>();
+            if (byType.TryGetValue(type, out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(m => m.Name == name && !m.IsAbstract && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1);
                 if (found != null) break;
             }
-            return messages[(type, name)] = found;
+            return byType[type] = found;
         }
 
         internal static void Send(Component target, string name, object arg = null)

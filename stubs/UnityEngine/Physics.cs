@@ -99,9 +99,8 @@ namespace UnityEngine
         {
             var list = new List<Collider>();
             foreach (GameObject go in Host.AllObjects())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Collider col && col.enabled && !col.destroyed) list.Add(col);
+                foreach (Component c in go.components)
+                    if (c is Collider col && col.enabled && !col.destroyed && go.activeInHierarchy) list.Add(col);
             return list;
         }
 
@@ -112,11 +111,14 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
+            var bodies = new List<Rigidbody>();
             foreach (GameObject go in Host.AllObjects())
+                foreach (Component c in go.components)
+                    if (c is Rigidbody rb && !rb.isKinematic && !rb.destroyed && go.activeInHierarchy) bodies.Add(rb);
+            foreach (Rigidbody body in bodies)
             {
-                if (!go.activeInHierarchy) continue;
-                Rigidbody body = go.GetComponent<Rigidbody>();
-                if (body == null || body.isKinematic) continue;
+                GameObject go = body.gameObject;
+                if (body.destroyed || !go.activeInHierarchy) continue;
                 if (body.useGravity && !body.grounded) body.velocity += gravity * dt;
                 Vector3 p = go.transform.position + body.velocity * dt;
                 if (p.y <= 0 && !body.grounded && body.velocity.y <= 0)

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context)
             => Application.Raise(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Log);
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -39,7 +38,6 @@ namespace UnityEngine
         public static string persistentDataPath => Host.PersistentDataPath;
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         internal static void Raise(string condition, string stackTrace, LogType type)
         {
@@ -50,7 +48,6 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Spanish = 34, Unknown = 42 }
 
     // Kept in memory, loaded lazily from persistentDataPath/PlayerPrefs.json; Save writes the file.
     public static class PlayerPrefs

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObjectField.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
         public Component[] GetComponents(Type type) => gameObjectField.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectField.GetComponentInChildren<T>(includeInactive);
@@ -25,7 +24,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectField.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectField.GetComponentsInParent<T>(includeInactive);
 
         public void SendMessage(string methodName) => gameObjectField.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObjectField.SendMessage(methodName, value);
@@ -55,7 +53,6 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -75,6 +72,5 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Host.StopCoroutines(this, c => true);
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

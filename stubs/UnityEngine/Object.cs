@@ -13,7 +13,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
@@ -115,5 +114,4 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => Host.FindObjects(type, false).FirstOrDefault();
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

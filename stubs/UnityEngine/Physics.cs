@@ -9,7 +9,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public Bounds bounds => new Bounds(Center, Extents * 2);
         internal Vector3 Center => transform.TransformPoint(LocalCenter);
         internal virtual Vector3 LocalCenter => Vector3.zero;
         internal virtual Vector3 Extents => Vector3.zero;
@@ -54,28 +53,11 @@ namespace UnityEngine
         }
     }
 
-    // A capsule is taken as a sphere of its radius.
-    public class CapsuleCollider : SphereCollider
-    {
-        public float height { get; set; } = 2f;
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-    }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
         internal bool grounded;
     }
 

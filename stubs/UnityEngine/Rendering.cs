@@ -20,10 +20,7 @@ namespace UnityEngine
         }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public Color backgroundColor { get; set; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -62,7 +59,6 @@ namespace UnityEngine
             get => materialField ?? (materialField = new Material());
             set => materialField = value;
         }
-        public Material sharedMaterial { get => material; set => material = value; }
     }
     public class MeshRenderer : Renderer { }
 
@@ -80,7 +76,6 @@ namespace UnityEngine
             set => System.Array.Resize(ref positions, value);
         }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class TrailRenderer : Renderer

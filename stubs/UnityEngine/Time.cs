@@ -37,7 +37,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly List<KeyCode> down = new List<KeyCode>(), up = new List<KeyCode>();
-        public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -60,11 +59,7 @@ namespace UnityEngine
         public static Event current { get; set; } = new Event();
         public EventType type { get; set; } = EventType.Layout;
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
-        public Vector2 mousePosition { get; set; }
         public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public bool isMouse => type <= EventType.MouseDrag;
-        public void Use() { type = EventType.Used; }
     }
 
     public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }

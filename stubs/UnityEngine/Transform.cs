@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPositionField; set => localPositionField = value; }
         public Quaternion localRotation { get => localRotationField; set => localRotationField = value; }
         public Vector3 localScale { get => localScaleField; set => localScaleField = value; }
-        public Vector3 localEulerAngles { get => localRotationField.eulerAngles; set => localRotationField = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
             get => parentField == null ? localRotationField : parentField.rotation * localRotationField;
             set => localRotationField = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.LookRotation(Vector3.Cross(value, Vector3.up), Vector3.up); }
@@ -39,7 +37,6 @@ namespace UnityEngine
             Vector3 v = localPositionField + localRotationField * Vector3.Scale(localScaleField, p);
             return parentField == null ? v : parentField.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentField != null) p = parentField.InverseTransformPoint(p);
@@ -47,20 +44,9 @@ namespace UnityEngine
             return Divide(v, localScaleField);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
         static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 
-        public void Translate(Vector3 v) => position += TransformDirection(v);
-        public void Translate(Vector3 v, Space space) => position += space == Space.Self ? TransformDirection(v) : v;
-        public void Rotate(Vector3 euler) => localRotationField = localRotationField * Quaternion.Euler(euler);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition)
-        {
-            if ((worldPosition - position).sqrMagnitude > 0) rotation = Quaternion.LookRotation(worldPosition - position);
-        }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         // ---- hierarchy ----
         public Transform parent { get => parentField; set => SetParent(value, true); }
@@ -68,7 +54,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -104,10 +89,6 @@ namespace UnityEngine
         {
             if (!destroyed) Host.SendToObject(gameObject, "OnTransformChildrenChanged");
         }
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
 
         public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -119,7 +100,6 @@ namespace UnityEngine
             parentField.ChildrenChanged();
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         // Direct children by name; a path "a/b" descends (inactive children are found too, as in Unity).
         public Transform Find(string n) => Find(n, false);
@@ -148,8 +128,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Vector2 anchoredPosition
@@ -157,21 +135,6 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
-
-    public enum Space { World = 0, Self = 1 }
 }

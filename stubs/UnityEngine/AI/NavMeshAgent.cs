@@ -26,7 +26,6 @@ namespace UnityEngine.AI
             velocity = Vector3.zero;
             return true;
         }
-        public void ResetPath() { hasPath = false; }
 
         Vector3 ToTarget
         {

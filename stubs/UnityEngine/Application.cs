@@ -43,6 +43,7 @@ namespace UnityEngine
         {
             string prefix = type == LogType.Log || type == LogType.Exception ? "" : type + ": ";
             Console.WriteLine(prefix + condition + (type == LogType.Exception ? "\n" + stackTrace : ""));
+            if (Host.mainThread >= 0 && Environment.CurrentManagedThreadId != Host.mainThread) return;   // main thread only, as in Unity
             try { logMessageReceived?.Invoke(condition, stackTrace, type); }
             catch (Exception e) { Console.Error.WriteLine("Exception in a log handler: " + e); }
         }

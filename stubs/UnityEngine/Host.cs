@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Dictionary<Type, MethodInfo>> messages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
         static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
         static string persistentDataPath;
+        internal static int mainThread = -1;
 
         public static string PersistentDataPath
         {
@@ -100,7 +101,11 @@ namespace UnityEngine
         }
 
         // ---- registry ----
-        internal static void Register(GameObject go) => objects.Add(go);
+        internal static void Register(GameObject go)
+        {
+            if (mainThread < 0) mainThread = Environment.CurrentManagedThreadId;
+            objects.Add(go);
+        }
         internal static GameObject[] AllObjects() => objects.ToArray();
         internal static List<Object> FindObjects(Type type, bool includeInactive)
         {

@@ -1,6 +1,5 @@
 // Stand-in for Unity's pointer input (the EventSystem's input module): the host sends a click, a press or a
-// drag to a GameObject, and the events go to its handlers, found up its hierarchy, as Unity's would.
-using System.Collections.Generic;
+// drag to a GameObject; the events go to its handlers, found up its hierarchy, as Unity's would.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -14,7 +13,6 @@ namespace UnityEngine
             if (data != null)
             {
                 Release(data, target);
-                Hover(data, null);
             }
         }
 
@@ -24,8 +22,8 @@ namespace UnityEngine
             Press(target);
         }
 
-        // Pointer down on the target, begin drag, `steps` drags moving the pointer to toScreenPosition with a
-        // frame (Host.Step) after each, then pointer up, drop on the topmost UI graphic under the pointer and end drag.
+        // Pointer down on the target, begin drag, `steps` drags moving the pointer to toScreenPosition with a frame
+        // (Host.Step) after each, then end drag and pointer up.
         public static void Drag(GameObject target, Vector2 toScreenPosition, int steps = 5)
         {
             PointerEventData data = Press(target);
@@ -34,48 +32,38 @@ namespace UnityEngine
                 return;
             }
             Step();
-            steps = Mathf.Max(1, steps);
-            Vector2 from = data.position;
             if (data.pointerDrag != null)
             {
                 if (data.pointerPress != data.pointerDrag)
                 {
                     ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                     data.pointerPress = null;
-                    data.rawPointerPress = null;
                 }
                 data.eligibleForClick = false;
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
                 data.dragging = true;
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
             }
-            GameObject over = target;
+            Vector2 from = data.position;
+            steps = Mathf.Max(1, steps);
             for (int i = 1; i <= steps; i++)
             {
                 Vector2 position = Vector2.Lerp(from, toScreenPosition, i / (float)steps);
                 data.delta = position - data.position;
                 data.position = position;
-                over = PointerOver(data);
-                if (data.dragging && data.pointerDrag != null)
+                if (data.dragging)
                 {
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 }
                 Step();
             }
-            data.delta = Vector2.zero;
-            Release(data, over);
-            Hover(data, null);
+            Release(data, target);
         }
 
         static PointerEventData Press(GameObject target)
         {
-            if (target == null || !target.activeInHierarchy)
+            if (target == null || !target.activeInHierarchy || !CanvasGroup.Allows(target.transform, g => g.blocksRaycasts))
             {
-                Debug.LogWarning("[Host] pointer: " + (target == null ? "no target" : target.name + " is inactive"));
-                return null;
-            }
-            if (!CanvasGroup.Allows(target.transform, g => g.blocksRaycasts))
-            {
-                Debug.LogWarning("[Host] pointer: " + target.name + " is in a CanvasGroup that does not block raycasts");
+                Debug.LogWarning("[Host] no pointer event: " + (target == null ? "no target" : target.name + " is inactive or under a CanvasGroup that does not block raycasts"));
                 return null;
             }
             Vector2 position = ScreenCentre(target);
@@ -86,13 +74,10 @@ namespace UnityEngine
                 button = PointerEventData.InputButton.Left,
                 eligibleForClick = true,
                 clickCount = 1,
-                clickTime = Time.unscaledTime,
+                pointerEnter = target,
             };
-            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = target, screenPosition = position };
-            Hover(data, target);
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             data.pointerPress = pressed != null ? pressed : ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.rawPointerPress = target;
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
             if (data.pointerDrag != null)
             {
@@ -101,76 +86,23 @@ namespace UnityEngine
             return data;
         }
 
-        static void Release(PointerEventData data, GameObject over)
+        // Pointer up on the pressed object; a click when nothing was dragged and the press was on the click
+        // handler of the target; end drag after a drag.
+        static void Release(PointerEventData data, GameObject target)
         {
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-            if (data.eligibleForClick && data.pointerPress != null && data.pointerPress == clickHandler)
+            if (data.eligibleForClick && data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
             {
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
             }
-            else if (data.dragging && data.pointerDrag != null)
-            {
-                ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.dropHandler);
-            }
-            if (data.dragging && data.pointerDrag != null)
+            if (data.dragging)
             {
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
             data.eligibleForClick = false;
-            data.pointerPress = null;
-            data.rawPointerPress = null;
             data.dragging = false;
+            data.pointerPress = null;
             data.pointerDrag = null;
-        }
-
-        // The topmost UI graphic under the pointer becomes the hovered object.
-        static GameObject PointerOver(PointerEventData data)
-        {
-            var hits = new List<RaycastResult>();
-            EventSystem.Raycast(data, hits);
-            data.pointerCurrentRaycast = hits.Count > 0 ? hits[0] : new RaycastResult();
-            GameObject over = data.pointerCurrentRaycast.gameObject;
-            Hover(data, over);
-            return over;
-        }
-
-        // Pointer exit to the objects left (from the old hovered object up to the common parent), then pointer
-        // enter to the objects entered, as Unity does when the object under the pointer changes.
-        static void Hover(PointerEventData data, GameObject over)
-        {
-            if (data.pointerEnter == over)
-            {
-                return;
-            }
-            Transform common = CommonParent(data.pointerEnter, over);
-            for (Transform t = data.pointerEnter != null ? data.pointerEnter.transform : null; t != null && t != common; t = t.parent)
-            {
-                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
-                data.hovered.Remove(t.gameObject);
-            }
-            data.pointerEnter = over;
-            for (Transform t = over != null ? over.transform : null; t != null && t != common; t = t.parent)
-            {
-                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
-                data.hovered.Add(t.gameObject);
-            }
-        }
-
-        static Transform CommonParent(GameObject a, GameObject b)
-        {
-            if (a == null || b == null)
-            {
-                return null;
-            }
-            for (Transform t = a.transform; t != null; t = t.parent)
-            {
-                if (b.transform == t || b.transform.IsChildOf(t))
-                {
-                    return t;
-                }
-            }
-            return null;
         }
 
         static Vector2 ScreenCentre(GameObject target)
@@ -181,8 +113,8 @@ namespace UnityEngine
                 return target.transform.position;
             }
             Vector3 scale = rt.lossyScale;
-            Rect rect = rt.rect;
-            return (Vector2)rt.position + new Vector2(rect.center.x * scale.x, rect.center.y * scale.y);
+            Vector2 centre = rt.rect.center;
+            return (Vector2)rt.position + new Vector2(centre.x * scale.x, centre.y * scale.y);
         }
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine.Networking
         public byte[] data;
         public long responseCode;
         public string error;                // null on success
-        public bool networkError;           // no answer at all (as opposed to an HTTP error status)
-        public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
         public volatile bool isDone;
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
@@ -34,7 +32,6 @@ namespace UnityEngine.Networking
                 catch (Exception e)
                 {
                     error = cancel.IsCancellationRequested ? "Request aborted" : (e.InnerException ?? e).Message;
-                    networkError = true;
                 }
                 isDone = true;
                 if (onDone != null)
@@ -77,14 +74,6 @@ namespace UnityEngine.Networking
                 using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
                 {
                     responseCode = (long)response.StatusCode;
-                    foreach (var header in response.Headers)
-                    {
-                        responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
-                    foreach (var header in response.Content.Headers)
-                    {
-                        responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
                     data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
                     if (!response.IsSuccessStatusCode)
                     {

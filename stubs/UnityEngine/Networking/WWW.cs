@@ -64,10 +64,6 @@ namespace UnityEngine
         {
         }
 
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -80,11 +76,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return fetch.isDone; }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
         }
 
         // Null on success.
@@ -101,11 +92,6 @@ namespace UnityEngine
         public string text
         {
             get { return isDone ? HttpFetch.Text(fetch.data) : String.Empty; }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return isDone ? fetch.responseHeaders : new Dictionary<string, string>(); }
         }
 
         public override bool keepWaiting

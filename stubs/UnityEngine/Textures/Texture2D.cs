@@ -6,8 +6,8 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
     public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
@@ -54,11 +54,6 @@ namespace UnityEngine
 
         // Replaces the size and pixels with a decoded PNG (ARGB32) or JPEG (RGB24); false when the bytes are neither.
         public bool LoadImage(byte[] data)
-        {
-            return LoadImage(data, false);
-        }
-
-        public bool LoadImage(byte[] data, bool markNonReadable)
         {
             bool png = data != null && data.Length > 8 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
             bool jpeg = data != null && data.Length > 3 && data[0] == 0xFF && data[1] == 0xD8;
@@ -156,26 +151,9 @@ namespace UnityEngine
             }
         }
 
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])m_Pixels.Clone();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < m_Pixels.Length)
-            {
-                throw new ArgumentException("Texture2D.SetPixels32: array size is too small");
-            }
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                m_Pixels[i] = Store(colors[i]);
-            }
-        }
-
         Color32 Store(Color32 c)
         {
-            if (m_Format == TextureFormat.RGB24 || m_Format == TextureFormat.RGB565)
+            if (m_Format == TextureFormat.RGB24)
             {
                 c.a = 255;
             }
@@ -192,10 +170,6 @@ namespace UnityEngine
 
         // Uploads to the GPU in Unity; here the pixels are already where they are read from.
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
         }
 
@@ -231,10 +205,6 @@ namespace UnityEngine
         [SerializeField] Color32[] m_Pixels;
         [NonSerialized] bool m_Temporary;
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-        {
-        }
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
@@ -245,16 +215,6 @@ namespace UnityEngine
         }
 
         public static RenderTexture active { get; set; }
-
-        public int depth
-        {
-            get { return m_Depth; }
-        }
-
-        public RenderTextureFormat format
-        {
-            get { return m_Format; }
-        }
 
         internal Color32[] pixels
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI (Unity's UI): Graphic, MaskableGraphic, Text and Image. Nothing is drawn; they
-// keep what they show (text, sprite, colour, material, fill) and are the targets of the UI raycast.
+// keep what they show (text, sprite, colour, material, fill).
 using System;
 using UnityEngine.EventSystems;
 
@@ -10,8 +10,6 @@ namespace UnityEngine.UI
         static Material s_DefaultUI;
 
         [SerializeField] protected Material m_Material;
-        [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         public static Material defaultGraphicMaterial
         {
@@ -30,17 +28,8 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
+        public virtual Color color { get; set; } = Color.white;
+        public virtual bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform
         {
@@ -50,19 +39,12 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
+        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
     {
-        [SerializeField] protected string m_Text = String.Empty;
-        [SerializeField] int m_FontSize = 14;
+        string m_Text = String.Empty;
 
         public virtual string text
         {
@@ -70,23 +52,14 @@ namespace UnityEngine.UI
             set { m_Text = value ?? String.Empty; }
         }
 
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set { m_FontSize = value; }
-        }
+        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
+        float m_FillAmount = 1f;
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+        public Sprite sprite { get; set; }
 
         // The shown part of a filled image, clamped to 0..1.
         public float fillAmount

@@ -11,29 +11,28 @@ namespace UnityEngine.UI
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-        [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
-        [SerializeField] bool m_Inertia = true;
-        [SerializeField] float m_DecelerationRate = 0.135f;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        const float DecelerationRate = 0.135f;     // the share of velocity kept after one second
+
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] bool m_Dragging;
         [NonSerialized] Vector2 m_PrevPosition;
 
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public RectTransform content { get; set; }
+        public RectTransform viewport { get; set; }
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+        public bool inertia { get; set; } = true;
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+        public Vector2 velocity
+        {
+            get { return m_Velocity; }
+            set { m_Velocity = value; }
+        }
 
         protected RectTransform viewRect
         {
-            get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }
+            get { return viewport != null ? viewport : transform as RectTransform; }
         }
 
         public float horizontalNormalizedPosition
@@ -59,13 +58,13 @@ namespace UnityEngine.UI
         {
             contentMin = hidden = 0f;
             RectTransform view = viewRect;
-            if (m_Content == null || view == null)
+            if (content == null || view == null)
             {
                 return false;
             }
-            Rect r = m_Content.rect;
-            Vector3 min = view.InverseTransformPoint(m_Content.TransformPoint(new Vector3(r.xMin, r.yMin)));
-            Vector3 max = view.InverseTransformPoint(m_Content.TransformPoint(new Vector3(r.xMax, r.yMax)));
+            Rect r = content.rect;
+            Vector3 min = view.InverseTransformPoint(content.TransformPoint(new Vector3(r.xMin, r.yMin)));
+            Vector3 max = view.InverseTransformPoint(content.TransformPoint(new Vector3(r.xMax, r.yMax)));
             contentMin = Mathf.Min(min[axis], max[axis]);
             hidden = Mathf.Abs(max[axis] - min[axis]) - view.rect.size[axis];
             return true;
@@ -101,8 +100,8 @@ namespace UnityEngine.UI
             }
             Vector3 delta = Vector3.zero;
             delta[axis] = offset;
-            m_Content.position += viewRect.TransformVector(delta);
-            m_OnValueChanged.Invoke(normalizedPosition);
+            content.position += viewRect.TransformVector(delta);
+            onValueChanged.Invoke(normalizedPosition);
         }
 
         // Moves the content by a local offset on the scrolling axes, kept within the viewport.
@@ -111,7 +110,7 @@ namespace UnityEngine.UI
             for (int axis = 0; axis < 2; axis++)
             {
                 float contentMin, hidden;
-                if (offset[axis] == 0f || !(axis == 0 ? m_Horizontal : m_Vertical) || !ContentSpan(axis, out contentMin, out hidden) || hidden <= 0f)
+                if (offset[axis] == 0f || !(axis == 0 ? horizontal : vertical) || !ContentSpan(axis, out contentMin, out hidden) || hidden <= 0f)
                 {
                     continue;
                 }
@@ -157,21 +156,21 @@ namespace UnityEngine.UI
 
         protected virtual void LateUpdate()
         {
-            if (m_Content == null)
+            if (content == null)
             {
                 return;
             }
             float dt = Time.unscaledDeltaTime;
-            Vector2 position = m_Content.localPosition;
-            if (m_Dragging && m_Inertia && dt > 0f)
+            Vector2 position = content.localPosition;
+            if (m_Dragging && inertia && dt > 0f)
             {
                 m_Velocity = Vector2.Lerp(m_Velocity, (position - m_PrevPosition) / dt, dt * 10f);
             }
             else if (!m_Dragging && m_Velocity != Vector2.zero)
             {
-                if (m_Inertia)
+                if (inertia)
                 {
-                    m_Velocity *= Mathf.Pow(m_DecelerationRate, dt);
+                    m_Velocity *= Mathf.Pow(DecelerationRate, dt);
                     if (m_Velocity.magnitude < 1f)
                     {
                         m_Velocity = Vector2.zero;
@@ -183,7 +182,7 @@ namespace UnityEngine.UI
                     m_Velocity = Vector2.zero;
                 }
             }
-            m_PrevPosition = m_Content.localPosition;
+            m_PrevPosition = content.localPosition;
         }
     }
 }

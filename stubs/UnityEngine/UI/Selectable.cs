@@ -37,60 +37,31 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] bool m_Interactable = true;
-        [SerializeField] Graphic m_TargetGraphic;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public bool interactable { get; set; } = true;
+        public Graphic targetGraphic { get; set; }
+
         [NonSerialized] bool m_PointerDown;
-
-        public ColorBlock colors
-        {
-            get { return m_Colors; }
-            set { m_Colors = value; }
-        }
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
 
         protected bool isPointerDown
         {
             get { return m_PointerDown; }
         }
 
-        // Interactable itself and within every CanvasGroup above it that allows interaction.
+        // Interactable itself and within every CanvasGroup above it.
         public virtual bool IsInteractable()
         {
-            return m_Interactable && CanvasGroup.Allows(transform, g => g.interactable);
+            return interactable && CanvasGroup.Allows(transform, g => g.interactable);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsInteractable())
-            {
-                m_PointerDown = true;
-            }
+            m_PointerDown = eventData.button == PointerEventData.InputButton.Left && IsInteractable();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                m_PointerDown = false;
-            }
+            m_PointerDown = false;
         }
     }
 
@@ -99,21 +70,14 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
             {
-                return;
+                onClick.Invoke();
             }
-            m_OnClick.Invoke();
         }
     }
 }

@@ -5,13 +5,12 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     // One call wired in the editor: a method, by name, of a serialized target object.
     [Serializable]
@@ -34,7 +33,14 @@ namespace UnityEngine.Events
                 {
                     if (method.Name == m_MethodName && method.GetParameters().Length == count)
                     {
-                        method.Invoke(m_Target, m_Dynamic ? args : null);
+                        try
+                        {
+                            method.Invoke(m_Target, m_Dynamic ? args : null);
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                        }
                         return;
                     }
                 }
@@ -67,11 +73,6 @@ namespace UnityEngine.Events
         public Object GetPersistentTarget(int index)
         {
             return PersistentCalls[index].m_Target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return PersistentCalls[index].m_MethodName;
         }
 
         // Removes the runtime listeners; the persistent ones stay, as in Unity.

@@ -1,7 +1,6 @@
 // Stand-in for Unity's web transport (behind WWW and UnityEngine.Networking.UnityWebRequest): a real request
 // over HTTP(S) with HttpClient, or the read of a file:// URL, run in the background.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -21,13 +20,13 @@ namespace UnityEngine.Networking
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
 
         // Starts the request in the background; onDone runs on that background thread once the results are set.
-        public HttpFetch(string url, string method, byte[] body, Dictionary<string, string> headers, Action<HttpFetch> onDone)
+        public HttpFetch(string url, string method, byte[] body, string contentType, Action<HttpFetch> onDone)
         {
             Task.Run(async () =>
             {
                 try
                 {
-                    await Fetch(url, method, body, headers);
+                    await Fetch(url, method, body, contentType);
                 }
                 catch (Exception e)
                 {
@@ -46,7 +45,7 @@ namespace UnityEngine.Networking
             cancel.Cancel();
         }
 
-        async Task Fetch(string url, string method, byte[] body, Dictionary<string, string> headers)
+        async Task Fetch(string url, string method, byte[] body, string contentType)
         {
             Uri uri = new Uri(url);
             if (uri.IsFile)
@@ -60,16 +59,7 @@ namespace UnityEngine.Networking
                 if (body != null)
                 {
                     request.Content = new ByteArrayContent(body);
-                }
-                if (headers != null)
-                {
-                    foreach (KeyValuePair<string, string> header in headers)
-                    {
-                        if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value) && request.Content != null)
-                        {
-                            request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                        }
-                    }
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                 }
                 using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
                 {

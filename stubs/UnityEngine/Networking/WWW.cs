@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW, WWWForm and ThreadPriority (Unity's simple web requests): a real GET, or a POST
-// of a form or bytes, run in the background; a coroutine can yield the WWW until it is done.
+// of a form, run in the background; a coroutine can yield the WWW until it is done.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -21,11 +21,6 @@ namespace UnityEngine
         public void AddField(string fieldName, int i)
         {
             AddField(fieldName, i.ToString());
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
         }
 
         // The fields as application/x-www-form-urlencoded: name=value pairs, escaped, joined by '&'.
@@ -56,18 +51,17 @@ namespace UnityEngine
     {
         readonly HttpFetch fetch;
 
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-        {
-        }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        public WWW(string url)
         {
             this.url = url;
-            fetch = new HttpFetch(url, postData == null ? "GET" : "POST", postData, headers, null);
+            fetch = new HttpFetch(url, "GET", null, null, null);
+        }
+
+        // Posts the form's fields.
+        public WWW(string url, WWWForm form)
+        {
+            this.url = url;
+            fetch = new HttpFetch(url, "POST", form.data, "application/x-www-form-urlencoded", null);
         }
 
         public string url { get; private set; }

@@ -91,21 +91,39 @@ public class PopupManager : MonoBehaviour
         }
     }
 
+    void LateUpdate()
+    {
+        // A popup puts itself last in its Start: keep the stack's order, the background under the top popup
+        Popup top = GetTopPopup();
+        int last = canvas.childCount - 1;
+        if (top != null && (top.transform.GetSiblingIndex() != last || (background != null && background.transform.GetSiblingIndex() != last - 1)))
+        {
+            RefreshBackground();
+        }
+    }
+
     void RefreshBackground()
     {
-        if (background == null)
+        Popup top = GetTopPopup();
+        for (int i = 0; i < stack.Count - 1; i++)
         {
-            return;
+            stack[i].transform.SetAsLastSibling();
         }
 
-        Popup top = GetTopPopup();
-        background.gameObject.SetActive(top != null);
+        if (background != null)
+        {
+            background.gameObject.SetActive(top != null);
+            if (top != null)
+            {
+                background.transform.SetParent(canvas, false);
+                background.transform.SetAsLastSibling();
+                background.GetComponent<Image>().color = top.backgroundColor;
+            }
+        }
+
         if (top != null)
         {
-            background.transform.SetParent(canvas, false);
-            background.transform.SetAsLastSibling();
             top.transform.SetAsLastSibling();
-            background.GetComponent<Image>().color = top.backgroundColor;
         }
     }
 }

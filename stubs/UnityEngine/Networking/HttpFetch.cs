@@ -1,7 +1,6 @@
 // Stand-in for Unity's web transport (behind WWW and UnityEngine.Networking.UnityWebRequest): a real request
 // over HTTP(S) with HttpClient, or the read of a file:// URL, run in the background.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -16,25 +15,22 @@ namespace UnityEngine.Networking
         public byte[] data;
         public long responseCode;
         public string error;                // null on success
-        public bool networkError;           // no answer at all (as opposed to an HTTP error status)
-        public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
         public volatile bool isDone;
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
 
         // Starts the request in the background; onDone runs on that background thread once the results are set.
-        public HttpFetch(string url, string method, byte[] body, Dictionary<string, string> headers, Action<HttpFetch> onDone)
+        public HttpFetch(string url, string method, byte[] body, string contentType, Action<HttpFetch> onDone)
         {
             Task.Run(async () =>
             {
                 try
                 {
-                    await Fetch(url, method, body, headers);
+                    await Fetch(url, method, body, contentType);
                 }
                 catch (Exception e)
                 {
                     error = cancel.IsCancellationRequested ? "Request aborted" : (e.InnerException ?? e).Message;
-                    networkError = true;
                 }
                 isDone = true;
                 if (onDone != null)
@@ -49,7 +45,7 @@ namespace UnityEngine.Networking
             cancel.Cancel();
         }
 
-        async Task Fetch(string url, string method, byte[] body, Dictionary<string, string> headers)
+        async Task Fetch(string url, string method, byte[] body, string contentType)
         {
             Uri uri = new Uri(url);
             if (uri.IsFile)
@@ -63,28 +59,11 @@ namespace UnityEngine.Networking
                 if (body != null)
                 {
                     request.Content = new ByteArrayContent(body);
-                }
-                if (headers != null)
-                {
-                    foreach (KeyValuePair<string, string> header in headers)
-                    {
-                        if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value) && request.Content != null)
-                        {
-                            request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-                        }
-                    }
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                 }
                 using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
                 {
                     responseCode = (long)response.StatusCode;
-                    foreach (var header in response.Headers)
-                    {
-                        responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
-                    foreach (var header in response.Content.Headers)
-                    {
-                        responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-                    }
                     data = await response.Content.ReadAsByteArrayAsync(cancel.Token);
                     if (!response.IsSuccessStatusCode)
                     {

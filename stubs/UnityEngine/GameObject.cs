@@ -96,7 +96,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 

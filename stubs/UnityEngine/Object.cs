@@ -110,8 +110,6 @@ namespace UnityEngine
             return (Object[])result;
         }
         public static T[] FindObjectsOfType<T>() where T : Object => Host.FindObjects(typeof(T), false).Cast<T>().ToArray();
-        public static T FindObjectOfType<T>() where T : Object => Host.FindObjects(typeof(T), false).Cast<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => Host.FindObjects(type, false).FirstOrDefault();
     }
 
 }

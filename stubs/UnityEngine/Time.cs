@@ -11,11 +11,9 @@ namespace UnityEngine
         public static float time => (float)timeValue;
         public static float unscaledTime => (float)unscaledValue;
         public static float realtimeSinceStartup => (float)unscaledValue;
-        public static float timeSinceLevelLoad => (float)timeValue;
         public static float deltaTime => 0.02f * timeScale;
         public static float unscaledDeltaTime => 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)timeValue;
         public static int frameCount { get; private set; }
 
         internal static void Advance()

@@ -96,7 +96,9 @@ public class PopupManager : MonoBehaviour
         // A popup puts itself last in its Start: keep the stack's order, the background under the top popup
         Popup top = GetTopPopup();
         int last = canvas.childCount - 1;
-        if (top != null && (top.transform.GetSiblingIndex() != last || (background != null && background.transform.GetSiblingIndex() != last - 1)))
+        bool misplaced = top != null && (top.transform.GetSiblingIndex() != last || (background != null && background.transform.GetSiblingIndex() != last - 1));
+        bool shownAlone = top == null && background != null && background.gameObject.activeSelf;
+        if (misplaced || shownAlone)
         {
             RefreshBackground();
         }

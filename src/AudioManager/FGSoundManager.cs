@@ -78,7 +78,7 @@ public partial class FGSoundManager : MonoBehaviour
 
     public void PlayMusic(AudioClip clip)
     {
-        PlayMusic(clip, 0f);
+        PlayMusic(clip.name, 0f);
     }
 
     public void PlayMusic(AudioSource source)

@@ -27,7 +27,7 @@ namespace SplashRoyale
             rectTransform = GetComponent<RectTransform>();
         }
 
-        public virtual void Init(CardInfo cardInfo, int level, bool isUnlocked, bool isSelected = false)
+        public virtual void Init(CardInfo cardInfo, int level, bool isUnlocked = true, bool isSelected = false)
         {
             CardInfo = cardInfo;
             Level = level;

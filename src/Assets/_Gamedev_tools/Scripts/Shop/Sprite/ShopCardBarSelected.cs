@@ -27,7 +27,7 @@ namespace SplashRoyale
 
         public bool IsSelectedToUseInDeck { get; private set; }
 
-        public void Init(ShopCardBar cardBarToFollow, bool isSelected, bool followCard)
+        public void Init(ShopCardBar cardBarToFollow, bool isSelected = true, bool followCard = true)
         {
             base.Init(cardBarToFollow.CardInfo, cardBarToFollow.Level, cardBarToFollow.IsUnlocked, isSelected);
 

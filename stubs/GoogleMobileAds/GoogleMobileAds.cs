@@ -140,7 +140,7 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        private static RewardBasedVideoAd instance;
+        internal static RewardBasedVideoAd instance;
 
         public static RewardBasedVideoAd Instance
         {

@@ -123,6 +123,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.InitDefaults(so);
             Host.Send2(so, "Awake");
             Host.Send2(so, "OnEnable");
             return so;

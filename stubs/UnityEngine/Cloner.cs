@@ -53,6 +53,28 @@ namespace UnityEngine
             }
         }
 
+        // Like Unity's serializer for the objects a scene holds: a script's serialized strings, arrays, lists and
+        // [Serializable] classes left null start empty (Unity never hands a script a null one).
+        public static void InitDefaults(object obj, int depth = 0)
+        {
+            for (Type t = obj.GetType(); depth < 7 && t != null && t.Assembly != engine; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    Type ft = f.FieldType;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || !Serializable(ft) || f.GetValue(obj) != null) continue;
+                    object value = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
+                    f.SetValue(obj, value);
+                    if (!ft.IsArray && !ft.IsGenericType && ft != typeof(string)) InitDefaults(value, depth + 1);
+                }
+            }
+        }
+
+        static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null
+            ? RuntimeHelpers.GetUninitializedObject(t)
+            : Activator.CreateInstance(t, true);
+
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
@@ -98,9 +120,7 @@ namespace UnityEngine
                 foreach (DictionaryEntry e in dict) nd[Copy(e.Key, map, engineType)] = Copy(e.Value, map, engineType);
                 return nd;
             }
-            object copy = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null
-                ? RuntimeHelpers.GetUninitializedObject(t)
-                : Activator.CreateInstance(t, true);
+            object copy = t.IsValueType ? RuntimeHelpers.GetUninitializedObject(t) : New(t);
             if (!t.IsValueType) map[value] = copy;
             CopyFields(value, copy, map);
             return copy;

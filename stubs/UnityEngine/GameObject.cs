@@ -68,6 +68,7 @@ namespace UnityEngine
                 foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitDefaults(c);
             c.gameObjectField = this;
             components.Add(c);
             if (activeInHierarchy) Host.AwakeAndEnable(c);

@@ -98,6 +98,9 @@ namespace UnityEngine
             Time.Reset();
             Input.BeginFrame(pendingKeys);
             Random.InitState(12345);
+            // A fresh scene, as at a new start: the messenger's listeners and the ad SDK's singleton go too
+            Messenger.Cleanup();
+            GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
         }
 
         // ---- registry ----

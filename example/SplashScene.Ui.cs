@@ -99,6 +99,7 @@ public sealed partial class SplashScene
         Layout(CardShop.cardLockedContainer.transform, 4, 200, 260);
         CardShop.raycastCatcherWhenShowingDeck = Ui("RaycastCatcher", CollectionPanel.transform, 540, 1000, 1080, 1600).gameObject;
         CardShop.raycastCatcherWhenShowingDeck.SetActive(false);
+        Press(CardShop.raycastCatcherWhenShowingDeck, CardShop.UnselectCurrentSelectedCard);
         CardShop.chooseACardToReplaceText = Ui<CanvasGroup>("ChooseACardToReplace", CollectionPanel.transform, 540, 1300, 800, 60);
         CardShop.chooseACardToReplaceText.gameObject.SetActive(false);
         CardShop.useCardInDeckPosition = Ui("UseCardInDeckPosition", CollectionPanel.transform, 540, 1350, 180, 240);
@@ -122,6 +123,7 @@ public sealed partial class SplashScene
         HardLeftToWin = Ui<HardLeftToWin>("HardLeftToWin", FightPanel.transform, 540, 500, 600, 120);
         HardLeftToWin.timer = Fill(Ui<FGTimer>("Timer", HardLeftToWin.transform, 540, 460, 300, 50));
         Fill(HardLeftToWin);
+        UnityEventTools.AddPersistentListener(HardLeftToWin.timer.onTimerReached, HardLeftToWin.ComputeRefilledHard);
 
         // Bank: awake at load (its Awake listens for the store's products), hidden by the tab toggle group
         BankPanel = Ui("BankPanel", menu, 540, 1000, 1080, 1600).gameObject;
@@ -220,7 +222,8 @@ public sealed partial class SplashScene
         ConnectionTemplate.defaultPopupConnect = Popup<PopupConnect>("PopupConnect");
         ConnectionTemplate.defaultPopupCodeGenerated = Popup<PopupCodeGenerated>("PopupCodeGenerated");
         ConnectionTemplate.defaultPopupConfirmChangeAccount = Popup<PopupConfirmChangeAccount>("PopupConfirmChangeAccount");
-        ConnectionTemplate.defaultPopupEnterCode = Popup<PopupEnterCode>("PopupEnterCode");
+        PopupEnterCode enterCode = ConnectionTemplate.defaultPopupEnterCode = Popup<PopupEnterCode>("PopupEnterCode");
+        Press(enterCode.inputField.gameObject, enterCode.ShowKeyboard);   // a tap on the field opens the keyboard
         ConnectionTemplate.defaultPopupDeleteAccount = Popup<PopupConfirmDeleteAccount>("PopupConfirmDeleteAccount");
         popups.AddComponent<ConnectionPopupTemplateBehaviour>().defaultTemplate = ConnectionTemplate;
 

@@ -258,6 +258,7 @@ public class Store : MonoBehaviour, IStoreListener {
                     popupPurchaseInProgress.Close();
                 }
 
+                locked = false;
                 yield break;
             }
 

@@ -104,7 +104,7 @@ using UnityEngine;
          {
              if (WithoutSpace(inputField.text).Length < inputField.characterLimit)
              {
-                 codeDisplay += letter.keyCode;
+                 codeDisplay += letter.keyCode.ToString().Replace("Alpha", string.Empty);
                  inputField.text = codeDisplay;
              }
          }

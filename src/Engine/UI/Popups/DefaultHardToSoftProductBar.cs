@@ -23,17 +23,10 @@ public class DefaultHardToSoftProductBar : MonoBehaviour
         }
     }
 
+    // The row keeps its product; the game's row (HardToSoftProductBar) shows it
     public virtual void Load(HardToSoftProductInfo productInfo)
     {
         ProductInfo = productInfo;
-
-        if (promoFlag != null)
-        {
-            promoFlag.SetActive(productInfo.isPromotion);
-        }
-        txtPriceInHard.text = productInfo.hardCurrencyCost.ToString();
-        txtSoftAmount.text = productInfo.gainSoftCurrency.ToString();
-        productImage.sprite = SpriteManager.Instance.GetSoftProductSpriteWithIndex(productInfo.imageIndex);
     }
 
     public void OnClick()

@@ -41,7 +41,7 @@ namespace inferno
         // Called by the element; false when a can-drag check refuses
         public bool BeginDrag(DragAndDropElement element, PointerEventData eventData)
         {
-            foreach (IDragAndDropElementCanDrag check in GetAll<IDragAndDropElementCanDrag>(element.gameObject))
+            foreach (IDragAndDropElementCanDrag check in element.GetComponents<IDragAndDropElementCanDrag>())
             {
                 if (!check.CanDrag(this, element))
                     return false;
@@ -96,7 +96,7 @@ namespace inferno
 
         bool CanReceive(DragAndDropElement element, DragAndDropReceiver receiver)
         {
-            foreach (IDragAndDropReceiverCanReceive check in GetAll<IDragAndDropReceiverCanReceive>(receiver.gameObject))
+            foreach (IDragAndDropReceiverCanReceive check in receiver.GetComponents<IDragAndDropReceiverCanReceive>())
             {
                 if (!check.CanReceiveElement(this, element, receiver))
                     return false;
@@ -117,17 +117,6 @@ namespace inferno
             {
                 if (listener is T && !(listener is Object && (Object)listener == null))
                     result.Add((T)listener);
-            }
-            return result;
-        }
-
-        static List<T> GetAll<T>(GameObject gameObject)
-        {
-            List<T> result = new List<T>();
-            foreach (MonoBehaviour behaviour in gameObject.GetComponents<MonoBehaviour>())
-            {
-                if (behaviour is T)
-                    result.Add((T)(object)behaviour);
             }
             return result;
         }

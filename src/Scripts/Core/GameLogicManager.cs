@@ -68,7 +68,7 @@ public class GameLogicManager : MonoBehaviour
 
     public string GetPlayerLang()
     {
-        return string.IsNullOrEmpty(playerLang) ? config.GetGameMasterLanguage().Code : playerLang;
+        return string.IsNullOrEmpty(playerLang) ? config.GetGameMasterLanguage().Code : TextManager.Language.GetLanguageByName(playerLang).Code;
     }
 
     void OnPurchaseReady(ICollection<StoreProductInfo> products)

@@ -7,10 +7,10 @@ using SplashRoyale;
 using Xunit;
 using TEAM = SplashRoyale.GameConstants.ENTITY_TEAM;
 
-/// <summary>The match jobs (G1-G8), driven through the example's scene.</summary>
-public class MatchTests : SceneTest
+/// <summary>A match in the example's scene, and what the match tests look at.</summary>
+public abstract class MatchScene : SceneTest
 {
-    int bottomPaint = -1, topPaint = -1;
+    protected int bottomPaint = -1, topPaint = -1;
 
     protected void StartMatch(bool aiPlays = true)
     {
@@ -53,6 +53,15 @@ public class MatchTests : SceneTest
         Assert.True(RunUntil(() => Scene.EndGame.gameObject.activeSelf, 5), Scene.Describe());
     }
 
+    protected static int Amount(Text text)
+    {
+        return int.Parse(text.text.Replace("<size=80>", "").Replace("</size>", ""));
+    }
+}
+
+/// <summary>The match jobs (G1-G8), driven through the example's scene.</summary>
+public class MatchTests : MatchScene
+{
     [Fact]
     public void G1_Boot()
     {
@@ -198,10 +207,10 @@ public class MatchTests : SceneTest
 
         Assert.True(RunUntil(() => Scene.EndGame.gameObject.activeSelf, 5));
         EndGameUI end = Scene.EndGame;
-        Assert.Equal("<size=80>30</size>", end.softAmountTxt.text);
+        Assert.Equal(30, Amount(end.softAmountTxt));
         Assert.Equal("+20", end.softBonusAmountTxt.text);   // all the paint is the player's
         Assert.True(end.hardContainer.activeSelf);
-        Assert.InRange(int.Parse(end.hardAmountTxt.text.Replace("<size=80>", "").Replace("</size>", "")), 1, 3);
+        Assert.InRange(Amount(end.hardAmountTxt), 1, 3);
         Assert.True(end.unlockedCardsParent.activeSelf);
         Assert.Equal(new[] { "Squid Swarm" }, end.unlockedCardsContainer.GetComponentsInChildren<ShopCardBar>().Select(b => b.CardInfo.Name));
         Host.Run(3.5f);
@@ -219,6 +228,7 @@ public class MatchTests : SceneTest
         {
             Host.Step();   // the ads start once the internet check answers
         }
+        Assert.True(Scene.Ads.IsRewardedAdReady());
         int soft = 100, hard = 5, left = 10;
         for (int match = 1; match <= 3; match++)
         {
@@ -226,7 +236,7 @@ public class MatchTests : SceneTest
             Host.Step();
             Scene.Ai.isPlaying = false;
             EndByTimer();   // no paint: a tie, the player wins
-            int won = int.Parse(Scene.EndGame.hardAmountTxt.text.Replace("<size=80>", "").Replace("</size>", ""));
+            int won = Amount(Scene.EndGame.hardAmountTxt);
             int factor = 1;
             if (match == 2)
             {

@@ -82,6 +82,17 @@ public class LibraryTests : SceneTest
     }
 
     [Fact]
+    public void An_image_the_server_lacks_is_neither_stored_nor_versioned()
+    {
+        Boot();
+        Scene.Images.DownloadImage("cards", "card_404.png");
+        Until(() => Scene.Images.IsDownloadingFinished());
+        Assert.False(File.Exists(Path.Combine(Host.PersistentDataPath, "pictures", "cards", "card_404.png")));
+        Assert.False(Scene.Images.IsImageStored("cards", "card_404.png"));
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void The_image_versions_file_is_read_back_unless_its_header_is_wrong()
     {
         ImageVersionManager versions = new ImageVersionManager();
@@ -129,6 +140,9 @@ public class LibraryTests : SceneTest
         Assert.Equal(1f, Source("Tada").volume);
         Scene.Sound.Stop("Tada");
         Assert.False(Source("Tada").isPlaying);
+        Scene.Sound.Play("Shot");
+        Scene.Sound.StopAllAudio();
+        Assert.False(Source("Shot").isPlaying);
         Assert.Empty(Errors);
     }
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using GoogleMobileAds.Api;
-using SplashRoyale;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,7 +15,7 @@ public class ToolsTests : SceneTest
     {
     }
 
-    // Sums 1..n on its thread; its main-thread part waits for the sum and reports it.
+    // Sums 1..1000 on its thread (once its gate opens); its main-thread part waits for the sum (and Hold) and reports it.
     class SumTask : FGAsyncTask
     {
         public long Sum = -1, Reported = -1;
@@ -146,7 +145,7 @@ public class ToolsTests : SceneTest
     }
 
     [Fact]
-    public void FGTimer_counter_counts_up_and_ends_at_its_max_time_then_broadcasts_the_end()
+    public void FGTimer_counter_counts_up_and_once_at_its_max_time_is_reached_and_broadcasts_the_end()
     {
         FGTimer timer = NewFGTimer();
         int reached = 0, ends = 0;

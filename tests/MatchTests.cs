@@ -241,11 +241,13 @@ public class MatchTests : MatchScene
             if (match == 2)
             {
                 Host.Click(Scene.DoubleRewardsButton.gameObject);
+                Host.Step();   // the ad is watched, then closed
                 factor = 2;
             }
             Host.Click(Scene.RestartButton.gameObject);
             Host.Run(1.2f);
             Assert.True(Scene.FightPanel.activeInHierarchy, Scene.Describe());
+            Assert.True(Scene.SoftText.gameObject.activeInHierarchy);   // the currencies shown again after an ad
             soft += (30 + 13) * factor;
             hard += won * factor;
             left -= Math.Min(left, won * factor);

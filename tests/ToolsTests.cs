@@ -313,9 +313,12 @@ public class ToolsTests : SceneTest
         ads.onNonRewardedAdDeactivated.AddListener(() => events.Add("non-rewarded off"));
         Assert.True(ads.IsRewardedAdReady());
         ads.ShowRewardedAd();
+        Host.Step();   // each ad is closed on the next frame, and loads again
         Assert.True(ads.IsRewardedAdReady());
         Assert.True(ads.ShowShortAd());
+        Host.Step();
         Assert.True(ads.ShowShortAd());
+        Host.Step();
 
         Scene.GameLogic.areAdsEnabled = false;
         ads.SetNonRewardedAdsEnabled(false, false);
@@ -339,6 +342,7 @@ public class ToolsTests : SceneTest
         Assert.False(ads.CheckShowShortAd(true));
         Assert.False(ads.CheckShowShortAd(false));
         Assert.True(ads.CheckShowShortAd(true));
+        Host.Step();
         Assert.False(ads.CheckShowShortAd(true));
         Assert.Equal(1, shown);
 
@@ -349,6 +353,7 @@ public class ToolsTests : SceneTest
         Assert.False(ads.CheckShowShortAd(true));
         Host.Run(1.5f);
         Assert.True(ads.CheckShowShortAd(false));
+        Host.Step();
         Assert.False(ads.CheckShowShortAd(false));
         Assert.Equal(2, shown);
     }

@@ -1,5 +1,5 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api, AdMob): no ad network; an ad loads at
-// once (OnAdLoaded raised inside LoadAd), shows and closes at once, raising the events the game listens to.
+// once (OnAdLoaded raised inside LoadAd), shows and closes at once (on the next frame, as the player dismisses it), raising the events the game listens to.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -126,10 +126,14 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            if (OnAdClosed != null)
+            // The player closes it on the next frame
+            UnityEngine.Host.NextFrame(() =>
             {
-                OnAdClosed(this, EventArgs.Empty);
-            }
+                if (OnAdClosed != null)
+                {
+                    OnAdClosed(this, EventArgs.Empty);
+                }
+            });
         }
 
         public void Destroy()
@@ -177,7 +181,7 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        // The video plays through at once: rewarded, then closed.
+        // The video plays through at once: rewarded, then closed, on the next frame.
         public void Show()
         {
             if (!loaded)
@@ -185,14 +189,17 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            if (OnAdRewarded != null)
+            UnityEngine.Host.NextFrame(() =>
             {
-                OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-            }
-            if (OnAdClosed != null)
-            {
-                OnAdClosed(this, EventArgs.Empty);
-            }
+                if (OnAdRewarded != null)
+                {
+                    OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                }
+                if (OnAdClosed != null)
+                {
+                    OnAdClosed(this, EventArgs.Empty);
+                }
+            });
         }
     }
 }

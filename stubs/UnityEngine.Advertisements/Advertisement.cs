@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): no ad network; an ad is ready once
-// initialized, shows and finishes at once, and a banner loads at once.
+// initialized, shows and finishes at once (on the next frame), and a banner loads at once.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -39,7 +39,8 @@ namespace UnityEngine.Advertisements
             ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
             if (options != null && options.resultCallback != null)
             {
-                options.resultCallback(result);
+                // The ad ends on the next frame
+                Host.NextFrame(() => options.resultCallback(result));
             }
         }
 

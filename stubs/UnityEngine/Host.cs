@@ -14,6 +14,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
         static readonly Dictionary<string, Dictionary<Type, MethodInfo>> messages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
         static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
+        static readonly List<Action> nextFrame = new List<Action>();
         static string persistentDataPath;
         internal static int mainThread = -1;
 
@@ -28,6 +29,9 @@ namespace UnityEngine
         }
 
         public static void PressKey(KeyCode key) => pendingKeys.Add(key);
+
+        // For the device stand-ins (an ad dismissed by the player): a call made at the start of the next frame.
+        internal static void NextFrame(Action action) => nextFrame.Add(action);
 
         public static void Run(float seconds)
         {
@@ -45,6 +49,12 @@ namespace UnityEngine
             Time.Advance();
             Input.BeginFrame(pendingKeys);
             pendingKeys.Clear();
+            foreach (Action action in nextFrame.ToArray())
+            {
+                nextFrame.Remove(action);
+                try { action(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             var all = new List<Component>();
             foreach (GameObject go in objects) all.AddRange(go.components);
             foreach (Component c in all)
@@ -94,6 +104,7 @@ namespace UnityEngine
             pendingDestroys.Clear();
             coroutines.Clear();
             pendingKeys.Clear();
+            nextFrame.Clear();
             Physics.Reset();
             Time.Reset();
             Input.BeginFrame(pendingKeys);

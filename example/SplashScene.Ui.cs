@@ -104,6 +104,7 @@ public sealed partial class SplashScene
         CardShop.chooseACardToReplaceText.gameObject.SetActive(false);
         CardShop.useCardInDeckPosition = Ui("UseCardInDeckPosition", CollectionPanel.transform, 540, 1350, 180, 240);
         CardShop.selectedCardAboveAll = SelectedCard("SelectedCard");
+        Press(CardShop.selectedCardAboveAll.gameObject, CardShop.selectedCardAboveAll.OnClick);
         CardShop.movingCardAboveAll = SelectedCard("MovingCard");
 
         CardDetails = Ui<CardsDetailsWindow>("CardDetails", CollectionPanel.transform, 540, 1000, 1000, 1400);

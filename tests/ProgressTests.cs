@@ -212,6 +212,21 @@ public class ProgressTests : SceneTest
         Assert.Same(shop.cardsInDeckContainer, swarm.transform.parent);
         Assert.Same(shop.unlockedCardContainer.transform, shooter.transform.parent);
         Assert.False(shop.raycastCatcherWhenShowingDeck.activeSelf);
+
+        Host.Click(deck[0].gameObject);
+        Host.Step();
+        Host.Click(selected.gameObject);                 // tapping the selected card unselects it
+        Host.Step();
+        Assert.False(selected.gameObject.activeSelf);
+        Assert.False(deck[0].IsSelected);
+
+        Host.Click(deck[0].gameObject);                  // the deck's first card moved onto its last
+        Host.Step();
+        Host.Click(selected.buttonUse);
+        Host.Run(0.3f);
+        Host.Click(deck[7].gameObject);
+        Host.Run(0.5f);
+        Assert.Equal(new[] { 8, 9, 3, 4, 5, 6, 7, 1 }, Enumerable.Range(0, 8).Select(i => db.CardsInDeck[i]));
         Assert.Empty(Errors);
     }
 

@@ -226,13 +226,13 @@ namespace SplashRoyale
         private void OnReplaceCardInDeckMovementEnd(ShopCardBar cardReplaced)
         {
             currentSelectedCard.ShowEmptySlot(false);
+            int indexOfCardReplaced = LocalDatabase.Instance.GetCardIndexInDeck(cardReplaced.CardInfo.Id);
             if (LocalDatabase.Instance.IsCardInDeck(currentSelectedCard.CardInfo.Id))
             {
                 int indexInDeckOfPreviouslyInDeckCard = LocalDatabase.Instance.GetCardIndexInDeck(currentSelectedCard.CardInfo.Id);
                 LocalDatabase.Instance.ReplaceCardInDeckAtIndex(indexInDeckOfPreviouslyInDeckCard, cardReplaced.CardInfo.Id, false);
             }
 
-            int indexOfCardReplaced = LocalDatabase.Instance.GetCardIndexInDeck(cardReplaced.CardInfo.Id);
             LocalDatabase.Instance.ReplaceCardInDeckAtIndex(indexOfCardReplaced, currentSelectedCard.CardInfo.Id, true);
             cardReplaced.ShowEmptySlot(false);
             movementInProgress = false;

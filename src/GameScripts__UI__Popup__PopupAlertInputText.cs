@@ -65,8 +65,7 @@ public class PopupAlertInputText : Popup
 	/// <param name="size">The size of text to type</param>
 	public void ButtonChangeColorOnInputSize(int nbLettersGroup, int size)
 	{
-		int nbCommaForGroup = (size / nbLettersGroup) - 1;
-		inputField.characterLimit = size - nbCommaForGroup;
+		inputField.characterLimit = size;
 		ChangeStateButton(size);
 		inputField.onValueChanged.AddListener(delegate
 		{

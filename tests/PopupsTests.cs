@@ -105,11 +105,11 @@ public class PopupsTests : SceneTest
     {
         Boot();
         int confirmed = 0;
-        PopupAlertInputText sized = PopupAlertInputText.Show("Pin", "Four letters", () => confirmed++);
-        sized.ButtonChangeColorOnInputSize(4, 4);
+        PopupAlertInputText sized = PopupAlertInputText.Show("Pin", "Two groups of four", () => confirmed++);
+        sized.ButtonChangeColorOnInputSize(4, 9);
         Host.Click(sized.confirmButton.gameObject);
-        sized.inputField.text = "ABCDE";
-        Assert.Equal("ABCD", sized.inputField.text);
+        sized.inputField.text = "ABCD EFGHI";
+        Assert.Equal("ABCD EFGH", sized.inputField.text);
         Assert.Equal(Color.green, sized.confirmButton.colors.normalColor);
         Host.Click(Scene.PopupBackground);
         sized.inputField.text = "ABC";
@@ -118,7 +118,7 @@ public class PopupsTests : SceneTest
         Host.Step();
         Assert.Same(sized, Scene.Popups.GetTopPopup());
         Assert.Equal(0, confirmed);
-        sized.inputField.text = "WXYZ";
+        sized.inputField.text = "WXYZ 1234";
         Host.Click(sized.confirmButton.gameObject);
         Host.Step();
         Assert.Equal(1, confirmed);

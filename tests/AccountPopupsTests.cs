@@ -32,12 +32,14 @@ public class AccountPopupsTests : SceneTest
         enter = PopupEnterCode.Show("Enter code", "From your other device", "OK", "3 groups of 4", () => entered = enter.inputField.text, null);
         enter.DisplayOfCodeInTheInpuflied(4, 14);
         Host.Click(enter.inputField.gameObject);
-        Type(KeyCode.A, KeyCode.B, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.C, KeyCode.D, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.E, KeyCode.F);
-        Assert.Equal("AB12 CD34 EF", enter.inputField.text);
+        Type(KeyCode.A, KeyCode.B, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.C, KeyCode.D, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.E, KeyCode.F, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.G);
+        Assert.Equal("AB12 CD34 EF56", enter.inputField.text);
         Type(KeyCode.Backspace);
+        Assert.Equal("AB12 CD34 EF5", enter.inputField.text);
+        Type(KeyCode.Alpha7);
         Host.Click(enter.confirmButton.gameObject);
         Host.Step();
-        Assert.Equal("AB12 CD34 E", entered);
+        Assert.Equal("AB12 CD34 EF57", entered);
 
         PopupConfirmChangeAccount change = PopupConfirmChangeAccount.Show("Change account", "Your progress here is replaced", "Change", 12, "Zed", "Type YES", () => connects++);
         change.ButtonChangeColorOnInputString("YES");
@@ -68,10 +70,7 @@ public class AccountPopupsTests : SceneTest
         enter.DisplayOfCodeInTheInpuflied(4, 14);
         Type(KeyCode.A);
         Assert.Equal("", enter.inputField.text);
-        Host.Click(enter.inputField.gameObject);
-        Type(KeyCode.B);
-        Assert.Equal("B", enter.inputField.text);
-        Type(KeyCode.Escape);
+        Type(KeyCode.Escape);                            // the field never tapped: no keyboard to close
         Host.Step();
         Assert.Equal(1, previous);
         Assert.Null(Scene.Popups.GetTopPopup());

@@ -28,8 +28,7 @@ using UnityEngine;
  
      public void DisplayOfCodeInTheInpuflied(int nbLettersGroup, int nbLettersMax)
      {
-         int nbSpace = (nbLettersMax / nbLettersGroup) - 1;
-         inputField.characterLimit = nbLettersMax - nbSpace;
+         inputField.characterLimit = nbLettersMax;
          inputField.onValueChanged.AddListener((val) => 
          {
              FormattingInpuflied(nbLettersGroup);
@@ -70,7 +69,7 @@ using UnityEngine;
  
      private void Update()
      {
-         if (Input.GetKeyDown(KeyCode.Escape))
+         if (keyboardOpen && Input.GetKeyDown(KeyCode.Escape))
          {
              CloseKeyboard();
          }
@@ -102,7 +101,7 @@ using UnityEngine;
      {
          if ((letter.keyCode >= KeyCode.A && letter.keyCode <= KeyCode.Z) || (letter.keyCode >= KeyCode.Alpha0 && letter.keyCode <= KeyCode.Alpha9))
          {
-             if (WithoutSpace(inputField.text).Length < inputField.characterLimit)
+             if (inputField.text.Length < inputField.characterLimit)
              {
                  codeDisplay += letter.keyCode.ToString().Replace("Alpha", string.Empty);
                  inputField.text = codeDisplay;
@@ -120,11 +119,6 @@ using UnityEngine;
                  CloseKeyboard();
              }
          }
-     }
- 
-     private string WithoutSpace(string withSpace)
-     {
-         return withSpace.Replace(" ", string.Empty);
      }
  
      #region  popup template

@@ -140,5 +140,6 @@ public class FGScrollList : MonoBehaviour
     private void ListItemSelected(ListItemBase listItemBase)
     {
         FGListItem item = listItemBase as FGListItem;
+        Messenger.Broadcast<FGListItem>(ON_ITEM_CLICK, item);
     }
 }

@@ -212,6 +212,10 @@ public class LibraryTests : SceneTest
         items = content.GetComponentsInChildren<FGListItem>();
         Assert.Equal(20, items.Length);
         Assert.Equal("Row 3", items[3].data["name"]);
+        FGListItem clicked = null;
+        Messenger.AddListener<FGListItem>(FGScrollList.ON_ITEM_CLICK, item => clicked = item);
+        Host.Click(items[3].gameObject);
+        Assert.Same(items[3], clicked);
         Assert.Equal(items[0].transform.position.x, items[1].transform.position.x);
         InputField jump = new GameObject("Jump").AddComponent<InputField>();
         jump.text = "10";

@@ -158,7 +158,10 @@ public class ToolsTests : SceneTest
         Assert.Equal(0, reached);
 
         timer.InitTimer(0f, 3);
-        Host.Run(3.5f);
+        Host.Run(1.5f);
+        Assert.Equal("2s", timer.globalText.text);
+        Assert.Equal(0, reached);
+        Host.Run(2f);
         Assert.Equal(1, reached);
         Assert.Equal(1, ends);
     }

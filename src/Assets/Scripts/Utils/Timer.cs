@@ -87,7 +87,7 @@ public class FGTimer : MonoBehaviour
 		}
 		else if (mode == TimerMode.Counter)
 		{
-			if (this.maxTime > 0 && this.timer >= this.maxTime)
+			if (this.maxTime > 0 && this.timer + timePassed >= this.maxTime)
 			{
 				endTimer = true;
 				if (onTimerReached != null)
@@ -95,10 +95,6 @@ public class FGTimer : MonoBehaviour
 			}
 			else
 			{
-				if (this.maxTime > 0)
-				{
-					timer = Mathf.Min(this.maxTime, timer + timePassed);
-				}
 				UpdateTimeDisplay(timer + timePassed);
 				ShowHideDisplay(timer + timePassed);
 			}

@@ -56,6 +56,8 @@ namespace UnityEngine
         static Dictionary<string, object> values;
         static string loadedFrom;
         static string FilePath => Path.Combine(Host.PersistentDataPath, "PlayerPrefs.json");
+        // Forgets the values held, so that the next start reads the file as a new process does
+        internal static void Reset() => values = null;
 
         static Dictionary<string, object> Values
         {

@@ -107,6 +107,7 @@ namespace UnityEngine
             nextFrame.Clear();
             Physics.Reset();
             Time.Reset();
+            PlayerPrefs.Reset();
             Input.BeginFrame(pendingKeys);
             Random.InitState(12345);
             // A fresh scene, as at a new start: the messenger's listeners and the ad SDK's singleton go too

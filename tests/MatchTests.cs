@@ -86,7 +86,7 @@ public class MatchTests : MatchScene
     [Fact]
     public void G2_Start_a_match()
     {
-        StartMatch();
+        StartMatch(aiPlays: false);
         Assert.True(Scene.GameUi.activeSelf);
         Assert.False(Scene.MainMenu.gameObject.activeSelf);
         int[] hand = Scene.HandCards.Select(c => c.CardInfo.Id).ToArray();
@@ -102,6 +102,18 @@ public class MatchTests : MatchScene
         Host.Run(2.1f);
         Assert.Equal("1:58", Scene.Timer.Display.text);
         Assert.Equal("4", Scene.Player.ResourceText.text);
+        Host.Run(8.1f);
+        Assert.Equal(8, Scene.Player.GetResourceInt());
+        Assert.Equal(7, Scene.Ai.GetResourceInt());   // the AI profile's refill: 0.8 of the player's
+        Assert.False(Scene.Game.refillSpeedAcceleratedFeedback.activeSelf);
+
+        Scene.Timer.Seconds = 20;                     // under 30 seconds: twice as fast, up to the max
+        Host.Run(1);
+        Assert.True(Scene.Game.refillSpeedAcceleratedFeedback.activeSelf);
+        Assert.Equal(9, Scene.Player.GetResourceInt());
+        Host.Run(2);
+        Assert.Equal("10", Scene.Player.ResourceText.text);
+        Assert.Equal(GameConstants.RESOURCE_MAX, Scene.Player.GetResourceInt());
         Assert.Empty(Errors);
     }
 
@@ -129,6 +141,8 @@ public class MatchTests : MatchScene
         Host.Drag(dear.gameObject, Scene.ScreenPoint(0, -7));
         Assert.Equal(units.Length, Scene.Game.GetUnits().Count);
         Assert.True(Scene.Game.AlertMessage.gameObject.activeSelf);
+        Assert.Null(Scene.Player.SpawnCard(dear.CardInfo, new Vector3(0, 0, -7.5f)));
+        Assert.Equal(units.Length, Scene.Game.GetUnits().Count);
         Assert.Equal(3 - info.Cost, Scene.Player.GetResourceInt());
         Assert.Empty(Errors);
     }
@@ -217,6 +231,28 @@ public class MatchTests : MatchScene
         Assert.True(end.myPlayerWinnerBlock.activeSelf);
         Assert.False(end.opponentWinnerBlock.activeSelf);
         Assert.Equal("100%", end.myPlayerInkPercentage.text);
+
+        Host.Click(Scene.RestartButton.gameObject);
+        Host.Click(Scene.FightButton.gameObject);
+        Host.Step();
+        Scene.Ai.isPlaying = false;
+        Scene.Ai.SpawnCard(CardNamed("Squid Trio"), new Vector3(0, 0, 7.5f));
+        Host.Run(3);
+        EndByTimer();   // the larger painted share, the AI's, wins: no victory, no hard, no splat bonus
+        Assert.Equal("1", Scene.VictoriesText.text);
+        Assert.Equal(10, Amount(end.softAmountTxt));
+        Assert.Equal("+0", end.softBonusAmountTxt.text);
+        Assert.False(end.hardContainer.activeSelf);
+        Assert.True(end.winnerByInkTxt.gameObject.activeSelf);
+        Host.Run(3.5f);
+        Assert.True(end.opponentWinnerBlock.activeSelf);
+        Assert.False(end.softBonusAmountContainer.activeSelf);
+
+        LocalDatabase db = Scene.Database;   // cards unlock once, by victories, never those bought with hard currency
+        Assert.Empty(db.IncrementPlayerVictory());
+        Assert.Equal(new[] { "Bat Swarm" }, db.IncrementPlayerVictory().Select(c => c.Name));
+        Assert.False(db.IsCardUnlocked(11) || db.IsCardUnlocked(12));
+        Assert.Equal(1, db.CardLevels[9]);
         Assert.Empty(Errors);
     }
 

@@ -7,23 +7,6 @@ using Xunit;
 public class PopupsTests : SceneTest
 {
     [Fact]
-    public void A_confirm_popup_is_stacked_and_its_positive_button_runs_the_callback_and_closes_it()
-    {
-        Boot();
-        bool confirmed = false;
-        PopupConfirm popup = PopupConfirm.Show("Title", "Message", "Yes", "No", () => confirmed = true, null, false);
-        Host.Step();
-        Assert.Same(popup, Scene.Popups.GetTopPopup());
-
-        Host.Click(popup.positiveButton.gameObject);
-        Host.Step();
-
-        Assert.True(confirmed);
-        Assert.True(popup == null);
-        Assert.Null(Scene.Popups.GetTopPopup());
-    }
-
-    [Fact]
     public void L1_Popups()
     {
         Boot();
@@ -35,7 +18,13 @@ public class PopupsTests : SceneTest
             { "Red", () => log.Add("red") }, { "Blue", () => log.Add("blue") },
         });
         PopupEnum pick = PopupEnum.Show("Key", new object[] { KeyCode.A, KeyCode.B }, null, value => log.Add(value.ToString()), null);
+        PopupConfirm confirm = PopupConfirm.Show("Title", "Message", "Yes", "No", () => log.Add("yes"), null, false);
         Host.Step();
+        Assert.Same(confirm, Scene.Popups.GetTopPopup());
+
+        Host.Click(confirm.positiveButton.gameObject);
+        Host.Step();
+        Assert.True(confirm == null);
         Assert.Same(pick, Scene.Popups.GetTopPopup());
         Assert.Equal("B", pick.enumValuesContainer.GetChild(1).GetComponent<PopupEnumValue>().enumValueButtonTitleText.text);
 
@@ -57,7 +46,7 @@ public class PopupsTests : SceneTest
         Host.Step();
         Assert.Null(Scene.Popups.GetTopPopup());
         Assert.False(Scene.PopupBackground.activeSelf);
-        Assert.Equal(new[] { "B", "blue", "read" }, log);
+        Assert.Equal(new[] { "yes", "B", "blue", "read" }, log);
         Assert.Empty(Errors);
     }
 

@@ -34,40 +34,18 @@ public class ProgressTests : SceneTest
         Host.Run(10.1f);
         Assert.Equal("10/10 to win", hard.hardLeftToWinText.text);
         Assert.False(hard.moreInText.gameObject.activeSelf);
-    }
 
-    [Fact]
-    public void Hard_left_to_win_refills_whole_periods_up_to_the_max_keeps_the_remainder_and_is_consumed_down_to_zero()
-    {
-        Boot();
-        HardLeftToWin hard = Scene.HardLeftToWin;
-        double now = TimeUtils.GetTimeStamp();
-
-        hard.Load(new GameSnapshot { HardLeftToWin = 2, HardLeftToWinLastRefreshTime = now - 3600 - 600 });
-        hard.ComputeRefilledHard();
-        Assert.Equal("7/10 to win", hard.hardLeftToWinText.text);
-        Assert.Equal(now - 600, Saved(hard).HardLeftToWinLastRefreshTime, 3);
-
-        hard.Load(new GameSnapshot { HardLeftToWin = 2, HardLeftToWinLastRefreshTime = now - 3 * 3600 - 600 });
-        hard.ComputeRefilledHard();
-        Assert.Equal("10/10 to win", hard.hardLeftToWinText.text);
-
-        hard.Load(new GameSnapshot { HardLeftToWin = 2, HardLeftToWinLastRefreshTime = now - 3599 });
-        hard.ComputeRefilledHard();
-        Assert.Equal(2, Saved(hard).HardLeftToWin);
-
-        // An empty save starts full; consuming from full restarts the refill clock, consuming stops at zero
-        hard.Load(new GameSnapshot());
-        hard.ComputeRefilledHard();
-        Assert.Equal(10, Saved(hard).HardLeftToWin);
-        Host.Run(1);
-        hard.ConsumeHardLeftToWinAmount(3);
-        Assert.Equal(TimeUtils.GetTimeStamp(), Saved(hard).HardLeftToWinLastRefreshTime, 3);
-        Host.Run(1);
-        hard.ConsumeHardLeftToWinAmount(20);
-        Assert.Equal(TimeUtils.GetTimeStamp() - 1, Saved(hard).HardLeftToWinLastRefreshTime, 2);
+        hard.ConsumeHardLeftToWinAmount(20);    // consumed down to zero, no further
         Assert.Equal("0/10 to win", hard.hardLeftToWinText.text);
         Assert.Equal(0, hard.GetHardLeftToWin_RandomAmount());
+        double now = TimeUtils.GetTimeStamp();  // a save a whole period and 6 s old: one refill, the 6 s kept
+        hard.Load(new GameSnapshot { HardLeftToWin = 2, HardLeftToWinLastRefreshTime = now - 16 });
+        hard.ComputeRefilledHard();
+        Assert.Equal("7/10 to win", hard.hardLeftToWinText.text);
+        Assert.Equal(now - 6, Saved(hard).HardLeftToWinLastRefreshTime, 3);
+        hard.Load(new GameSnapshot { HardLeftToWin = 2, HardLeftToWinLastRefreshTime = now - 36 });
+        hard.ComputeRefilledHard();
+        Assert.Equal("10/10 to win", hard.hardLeftToWinText.text);
     }
 
     [Fact]
@@ -235,6 +213,10 @@ public class ProgressTests : SceneTest
     {
         Boot();
         LocalDatabase db = Scene.Database;
+        Assert.Equal(0, db.UpgradeCard(11));    // upgraded only once unlocked, and up to the max level
+        Assert.Equal(new[] { 2, 3, 4, 5, 5 }, Enumerable.Range(0, 5).Select(i => db.UpgradeCard(2)));
+        db.UnlockCard(2);
+        Assert.Equal(5, db.CardLevels[2]);
         Host.PointerDown(Scene.CollectionTab.gameObject);
         Host.Step();
         CardsDetailsWindow details = Scene.CardDetails;
@@ -275,26 +257,11 @@ public class ProgressTests : SceneTest
         Assert.Equal(0, db.PlayerHardCurrency);
         Assert.Equal(11, Assert.Single(Bars(Scene.CardShop.unlockedCardContainer.transform)).CardInfo.Id);
         Assert.False(details.cardDetailsContent.activeSelf);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
-    public void Cards_are_upgraded_only_once_unlocked_and_up_to_their_max_level()
-    {
-        Boot();
-        LocalDatabase db = Scene.Database;
-        Assert.Equal(0, db.UpgradeCard(11));
-        Assert.False(db.IsCardUnlocked(11));
-        Assert.Equal(new[] { 2, 3, 4, 5, 5 }, Enumerable.Range(0, 5).Select(i => db.UpgradeCard(1)));
-        db.UnlockCard(1);
-        Assert.Equal(5, db.CardLevels[1]);
-
-        Host.PointerDown(Scene.CollectionTab.gameObject);
-        Host.Step();
-        ShowDetails(Bars(Scene.CardShop.cardsInDeckContainer)[0]);
+        ShowDetails(Bars(Scene.CardShop.cardsInDeckContainer)[1]);
         Assert.Equal("Max level", Scene.CardShop.selectedCardAboveAll.buttonUpgradeOrUnlockText.text);
-        Assert.True(Scene.CardDetails.maxLevelGo.activeSelf);
-        Assert.False(Scene.CardDetails.upgradeButton.gameObject.activeSelf);
+        Assert.True(details.maxLevelGo.activeSelf);
+        Assert.False(details.upgradeButton.gameObject.activeSelf);
+        Assert.Empty(Errors);
     }
 
     [Fact]

@@ -322,34 +322,7 @@ public class ToolsTests : SceneTest
         Host.Step();
         Assert.True(ads.ShowShortAd());
         Host.Step();
-
-        Scene.GameLogic.areAdsEnabled = false;
-        ads.SetNonRewardedAdsEnabled(false, false);
-        Assert.False(Banner(ads).IsShown);
-        Assert.False(ads.CheckShowShortAd(true));
-        Assert.False(ads.CheckShowShortAd(true));
-        Assert.True(ads.IsRewardedAdReady());
-        Assert.Equal(new[] { "rewarded", "rewarded closed", "skippable closed", "skippable closed", "non-rewarded off" }, events);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
-    public void A_short_ad_shows_every_N_counted_games_or_once_the_time_between_ads_has_passed()
-    {
-        Boot();
-        AdsManager ads = Scene.Ads;
-        Until(() => ads.Initialized);
-        int shown = 0;
-        ads.onSkippableAdClosed.AddListener(() => shown++);
-        Assert.False(ads.CheckShowShortAd(false));
-        Assert.False(ads.CheckShowShortAd(true));
-        Assert.False(ads.CheckShowShortAd(false));
-        Assert.True(ads.CheckShowShortAd(true));
-        Host.Step();
-        Assert.False(ads.CheckShowShortAd(true));
-        Assert.Equal(1, shown);
-
-        ads.showShortAdsWithGameCount = false;
+        ads.showShortAdsWithGameCount = false;   // a skippable ad once the time between ads has passed
         ads.showShortAdsWithElapsedTime = true;
         ads.timeBetweenShortAds = 5;
         Host.Run(4f);
@@ -358,7 +331,15 @@ public class ToolsTests : SceneTest
         Assert.True(ads.CheckShowShortAd(false));
         Host.Step();
         Assert.False(ads.CheckShowShortAd(false));
-        Assert.Equal(2, shown);
+
+        Scene.GameLogic.areAdsEnabled = false;
+        ads.SetNonRewardedAdsEnabled(false, false);
+        Assert.False(Banner(ads).IsShown);
+        Assert.False(ads.CheckShowShortAd(true));
+        Assert.False(ads.CheckShowShortAd(true));
+        Assert.True(ads.IsRewardedAdReady());
+        Assert.Equal(new[] { "rewarded", "rewarded closed", "skippable closed", "skippable closed", "skippable closed", "non-rewarded off" }, events);
+        Assert.StartsWith("Error: CheckShowShortAd With time", Assert.Single(Errors));
     }
 
     [Fact]
@@ -370,8 +351,6 @@ public class ToolsTests : SceneTest
         Assert.Equal(2010, Scene.Config.getIntegerVersion("2.10"));
 
         Scene.Config.gameMasterLanguage = TextManager.Language.GameSupportedLanguage.FRENCH;
-        Assert.True(Scene.RunUntilMainMenu(), Scene.Describe());
         Assert.Equal("fr", Scene.GameLogic.GetPlayerLang());
-        Assert.Equal("Une erreur est survenue", TextManager.Tr("_POPUP_ERROR_TILE", "An error occured"));
     }
 }

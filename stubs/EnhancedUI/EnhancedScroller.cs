@@ -2,7 +2,7 @@
 // listItemPrefab per data row under listItemContainer (the ScrollRect's content), laid out in a list
 // (one line along the scrolling axis, by the given sizes) or a grid (as many columns as the container's
 // width holds); keeps the current index, jumps to an index by moving the ScrollRect, and reports a
-// clicked item through itemSelected. Without a loop scroller here, a looping list wraps its jumps.
+// clicked item through itemSelected. There is no loop scroller here: StartLoop does nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,14 +23,11 @@ namespace EnhancedUI
 
         public Action<ListItemBase> itemSelected;
 
-        public ScrollbarDisplayMode scrollbarDisplayMode { get; private set; }
-
         private List<ListItemBase> items = new List<ListItemBase>();
         private List<float> offsets = new List<float>();   // each line's start along the scrolling axis
         private int columns = 1;
         private int rows;
         private float currentIndex;
-        private bool looping;
 
         private bool Vertical { get { return scrollRect == null || scrollRect.vertical || !scrollRect.horizontal; } }
 
@@ -84,22 +81,15 @@ namespace EnhancedUI
                 return;
             }
             int last = items.Count - 1;
-            if (looping)
-            {
-                index = ((index % items.Count) + items.Count) % items.Count;
-            }
             index = Mathf.Clamp(index, 0, last);
             float hidden = HiddenSize();
             if (scrollRect != null && hidden > 0f)
             {
                 float position = Mathf.Clamp01(offsets[Mathf.FloorToInt(index) / columns] / hidden);
+                // Only a vertical scroll rect is moved: nothing here turns ScrollRect.vertical off
                 if (Vertical)
                 {
                     scrollRect.verticalNormalizedPosition = 1f - position;
-                }
-                else
-                {
-                    scrollRect.horizontalNormalizedPosition = position;
                 }
             }
             currentIndex = index;
@@ -123,12 +113,10 @@ namespace EnhancedUI
 
         public void SetScrollBarDisplayMode(ScrollbarDisplayMode mode)
         {
-            scrollbarDisplayMode = mode;
         }
 
         public void StartLoop()
         {
-            looping = loop;
         }
 
         private void ComputeGrid(int count, Rect itemRect)

@@ -57,16 +57,10 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public string AdUnitId { get; private set; }
-        public AdSize Size { get; private set; }
-        public AdPosition Position { get; private set; }
         public bool IsShown { get; private set; }
 
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Size = size;
-            Position = position;
         }
 
         // A loaded banner shows itself, as AdMob's does.
@@ -98,11 +92,8 @@ namespace GoogleMobileAds.Api
 
         private bool loaded;
 
-        public string AdUnitId { get; private set; }
-
         public InterstitialAd(string adUnitId)
         {
-            AdUnitId = adUnitId;
         }
 
         public void LoadAd(AdRequest request)

@@ -8,21 +8,16 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public bool SavedGamesEnabled { get; private set; }
-
         public class Builder
         {
-            private bool savedGames;
-
             public Builder EnableSavedGames()
             {
-                savedGames = true;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { SavedGamesEnabled = savedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -35,8 +30,6 @@ namespace GooglePlayGames
         private static PlayGamesPlatform instance;
 
         public static bool DebugLogEnabled { get; set; }
-
-        public PlayGamesClientConfiguration Configuration { get; private set; }
 
         public static PlayGamesPlatform Instance
         {
@@ -52,7 +45,6 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Instance.Configuration = configuration;
         }
 
         public static PlayGamesPlatform Activate()

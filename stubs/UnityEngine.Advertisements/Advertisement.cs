@@ -47,7 +47,6 @@ namespace UnityEngine.Advertisements
         public static class Banner
         {
             public static bool isLoaded { get; private set; }
-            public static bool isShown { get; private set; }
 
             public static void Load(string placementId, BannerLoadOptions options)
             {
@@ -68,12 +67,10 @@ namespace UnityEngine.Advertisements
 
             public static void Show(string placementId)
             {
-                isShown = isLoaded;
             }
 
             public static void Hide(bool destroy = false)
             {
-                isShown = false;
                 if (destroy)
                 {
                     isLoaded = false;

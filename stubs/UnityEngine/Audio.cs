@@ -30,7 +30,6 @@ namespace UnityEngine
         }
         public void Play() { endTime = Time.timeValue + (clip != null ? clip.length : 0); }
         public void Stop() { endTime = -1; }
-        public void Pause() { endTime = -1; }
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {

@@ -34,15 +34,11 @@ namespace UnityEngine
     // Keys pressed by Host.PressKey are down for the next frame.
     public static class Input
     {
-        static readonly List<KeyCode> down = new List<KeyCode>(), up = new List<KeyCode>();
+        static readonly List<KeyCode> down = new List<KeyCode>();
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         internal static void BeginFrame(List<KeyCode> pressed)
         {
-            up.Clear();
-            up.AddRange(down);
             down.Clear();
             down.AddRange(pressed);
         }

@@ -4,11 +4,9 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed { get; set; } = 3.5f;
-        public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool hasPath { get; private set; }
-        public Vector3 destination { get => target; set => SetDestination(value); }
         public Vector3 velocity { get; set; }
         Vector3 target;
 
@@ -31,8 +29,7 @@ namespace UnityEngine.AI
         {
             get { Vector3 d = target - transform.position; d.y = 0; return d; }
         }
-        public float remainingDistance => hasPath ? ToTarget.magnitude : 0f;
-        public Vector3 desiredVelocity => hasPath && ToTarget.magnitude > stoppingDistance ? ToTarget.normalized * speed : Vector3.zero;
+        public Vector3 desiredVelocity => hasPath && ToTarget.magnitude > 0f ? ToTarget.normalized * speed : Vector3.zero;
 
         // Called by the host each frame while the agent is active and enabled.
         internal void Move(float dt)
@@ -40,8 +37,8 @@ namespace UnityEngine.AI
             if (isStopped || !hasPath) { velocity = Vector3.zero; return; }
             Vector3 d = ToTarget;
             float dist = d.magnitude;
-            if (dist <= stoppingDistance) { velocity = Vector3.zero; return; }
-            float step = Mathf.Min(speed * dt, dist - stoppingDistance);
+            if (dist <= 0f) { velocity = Vector3.zero; return; }
+            float step = Mathf.Min(speed * dt, dist);
             Vector3 move = d / dist * step;
             transform.position += move;
             velocity = dt > 0 ? move / dt : Vector3.zero;

@@ -1,14 +1,5 @@
-// Stand-in for UnityEngine (Unity's engine API): UnityEngine.SceneManagement, the one scene the host builds.
+// Stand-in for UnityEngine (Unity's engine API): UnityEngine.SceneManagement (named by the scripts' usings only).
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name => "Main";
-        public int buildIndex => 0;
-    }
-
-    public static class SceneManager
-    {
-        public static Scene GetActiveScene() => new Scene();
-    }
+    public static class SceneManager { }
 }

@@ -33,13 +33,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
@@ -54,8 +48,6 @@ namespace UnityEngine.SocialPlatforms
     // A player who never gets signed in.
     public class UnsignedLocalUser : ILocalUser
     {
-        public string userName { get { return string.Empty; } }
-        public string id { get { return string.Empty; } }
         public bool authenticated { get { return false; } }
 
         public void Authenticate(Action<bool> callback)

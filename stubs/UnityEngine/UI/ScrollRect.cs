@@ -21,7 +21,6 @@ namespace UnityEngine.UI
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        public bool inertia { get; set; } = true;
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
         public Vector2 velocity
@@ -35,22 +34,10 @@ namespace UnityEngine.UI
             get { return viewport != null ? viewport : transform as RectTransform; }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return GetNormalizedPosition(0); }
-            set { SetNormalizedPosition(value, 0); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return GetNormalizedPosition(1); }
             set { SetNormalizedPosition(value, 1); }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
         }
 
         // The content's box in the viewport's space, and how much of it the viewport hides on that axis.
@@ -101,7 +88,7 @@ namespace UnityEngine.UI
             Vector3 delta = Vector3.zero;
             delta[axis] = offset;
             content.position += viewRect.TransformVector(delta);
-            onValueChanged.Invoke(normalizedPosition);
+            onValueChanged.Invoke(new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)));
         }
 
         // Moves the content by a local offset on the scrolling axes, kept within the viewport.
@@ -162,25 +149,18 @@ namespace UnityEngine.UI
             }
             float dt = Time.unscaledDeltaTime;
             Vector2 position = content.localPosition;
-            if (m_Dragging && inertia && dt > 0f)
+            if (m_Dragging && dt > 0f)
             {
                 m_Velocity = Vector2.Lerp(m_Velocity, (position - m_PrevPosition) / dt, dt * 10f);
             }
             else if (!m_Dragging && m_Velocity != Vector2.zero)
             {
-                if (inertia)
-                {
-                    m_Velocity *= Mathf.Pow(DecelerationRate, dt);
-                    if (m_Velocity.magnitude < 1f)
-                    {
-                        m_Velocity = Vector2.zero;
-                    }
-                    Scroll(m_Velocity * dt);
-                }
-                else
+                m_Velocity *= Mathf.Pow(DecelerationRate, dt);
+                if (m_Velocity.magnitude < 1f)
                 {
                     m_Velocity = Vector2.zero;
                 }
+                Scroll(m_Velocity * dt);
             }
             m_PrevPosition = content.localPosition;
         }

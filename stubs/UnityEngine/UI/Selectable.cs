@@ -12,10 +12,6 @@ namespace UnityEngine.UI
         public Color normalColor;
         public Color highlightedColor;
         public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
 
         public static ColorBlock defaultColorBlock
         {
@@ -26,10 +22,6 @@ namespace UnityEngine.UI
                     normalColor = new Color(1f, 1f, 1f, 1f),
                     highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
                     pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-                    selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f,
                 };
             }
         }
@@ -39,7 +31,6 @@ namespace UnityEngine.UI
     {
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
 
         [NonSerialized] bool m_PointerDown;
 

@@ -84,19 +84,17 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // Not AdMob's API: the load and show the interstitial and the rewarded video share. LoadAd loads at once;
+    // a shown ad closes on the next frame, as the player dismisses it.
+    public abstract class FullScreenAd
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        private bool loaded;
+        private protected bool loaded;
 
-        public InterstitialAd(string adUnitId)
-        {
-        }
-
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
             loaded = true;
             if (OnAdLoaded != null)
@@ -120,11 +118,29 @@ namespace GoogleMobileAds.Api
             // The player closes it on the next frame
             UnityEngine.Host.NextFrame(() =>
             {
+                Closing();
                 if (OnAdClosed != null)
                 {
                     OnAdClosed(this, EventArgs.Empty);
                 }
             });
+        }
+
+        // On the frame the ad closes, just before OnAdClosed.
+        protected virtual void Closing()
+        {
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
         }
 
         public void Destroy()
@@ -133,7 +149,7 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
         internal static RewardBasedVideoAd instance;
 
@@ -149,48 +165,22 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-
-        private bool loaded;
 
         private RewardBasedVideoAd() { }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-            if (OnAdLoaded != null)
-            {
-                OnAdLoaded(this, EventArgs.Empty);
-            }
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load();
         }
 
         // The video plays through at once: rewarded, then closed, on the next frame.
-        public void Show()
+        protected override void Closing()
         {
-            if (!loaded)
+            if (OnAdRewarded != null)
             {
-                return;
+                OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
             }
-            loaded = false;
-            UnityEngine.Host.NextFrame(() =>
-            {
-                if (OnAdRewarded != null)
-                {
-                    OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-                }
-                if (OnAdClosed != null)
-                {
-                    OnAdClosed(this, EventArgs.Empty);
-                }
-            });
         }
     }
 }

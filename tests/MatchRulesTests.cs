@@ -71,8 +71,8 @@ public class MatchRulesTests : MatchScene
         foreach (var (card, zMax) in new[] { ("Squid Trio", -7.2f), ("Ink Tower", 0f), ("Catapult", 8f) })
         {
             Vector3 top = Scene.Grid.GetSpawnPosition(CardNamed(card), far), bottom = Scene.Grid.GetSpawnPosition(CardNamed(card), near);
-            Assert.True(Vector3.Distance(new Vector3(5, 0, zMax), top) < 1e-4f, card + " " + top);
-            Assert.True(Vector3.Distance(new Vector3(-5, 0, -8), bottom) < 1e-4f, card + " " + bottom);
+            Assert.True((new Vector3(5, 0, zMax) - top).magnitude < 1e-4f, card + " " + top);
+            Assert.True((new Vector3(-5, 0, -8) - bottom).magnitude < 1e-4f, card + " " + bottom);
         }
         Vector3 inside = new Vector3(1, 0, -7.5f);
         Assert.Equal(inside, Scene.Grid.GetSpawnPosition(CardNamed("Squid Trio"), inside));

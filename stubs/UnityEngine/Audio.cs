@@ -6,12 +6,10 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+            => new AudioClip { name = name, frequency = frequency, length = (float)lengthSamples / frequency };
     }
 
     // Plays nothing; isPlaying is true after Play until Stop or until the clip's length has passed in game time.
@@ -54,11 +52,9 @@ namespace UnityEngine
     {
         public string text { get; set; }
         public bool done { get; set; }
-        public bool active { get; set; }
-        public TouchScreenKeyboardType type { get; private set; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline,
             bool secure, bool alert, string textPlaceholder)
-            => new TouchScreenKeyboard { text = text, type = keyboardType, active = true };
+            => new TouchScreenKeyboard { text = text };
     }
 }

@@ -12,25 +12,15 @@ namespace UnityEngine
         public GameObject gameObject => gameObjectField;
         public Transform transform => gameObjectField.transform;
         public override string name { get => gameObjectField.name; set => gameObjectField.name = value; }
-        public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
         public bool CompareTag(string t) => gameObjectField.tag == t;
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
         public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
-        public Component[] GetComponents(Type type) => gameObjectField.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectField.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObjectField.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectField.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
 
-        public void SendMessage(string methodName) => gameObjectField.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObjectField.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObjectField.SendMessage(methodName, value, options);
         public void BroadcastMessage(string methodName) => gameObjectField.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => gameObjectField.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => gameObjectField.BroadcastMessage(methodName, parameter, options);
     }
 
     public partial class Behaviour : Component
@@ -55,22 +45,8 @@ namespace UnityEngine
     {
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Host.FindMessage(GetType(), methodName);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return Host.StartCoroutine(this, routine, methodName);
-        }
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => Host.StopCoroutines(this, c => true);
 
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         // A destroyed Object compares equal to null and is false, as in Unity.
@@ -33,20 +32,12 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
 
         // ---- Instantiate ----
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Clone(original, null, true, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Clone(original, parent, true, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, worldPositionStays, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, (position, rotation));
+            => (T)Clone(original, parent, worldPositionStays);
 
-        static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3, Quaternion)? pose)
+        static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original is GameObject g ? g : original is Component c ? c.gameObject : null;
@@ -76,7 +67,6 @@ namespace UnityEngine
                 t.localRotation = st.localRotation;
                 t.localScale = st.localScale;
             }
-            if (pose.HasValue) { t.position = pose.Value.Item1; t.rotation = pose.Value.Item2; }
             if (parent != null) parent.ChildrenChanged();
             if (clone.activeInHierarchy) Host.Activate(clone);
             return (Object)objectMap[original];

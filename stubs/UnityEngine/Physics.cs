@@ -61,13 +61,7 @@ namespace UnityEngine
         internal bool grounded;
     }
 
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody { get; internal set; }
-    }
+    public class Collision { }
 
     public static class Physics
     {
@@ -109,7 +103,7 @@ namespace UnityEngine
                     body.velocity = Vector3.zero;
                     body.grounded = true;
                     go.transform.position = p;
-                    Host.SendToObject(go, "OnCollisionEnter", new Collision { rigidbody = body });
+                    Host.SendToObject(go, "OnCollisionEnter", new Collision());
                     continue;
                 }
                 if (p.y > 0) body.grounded = false;

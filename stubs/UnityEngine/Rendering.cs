@@ -18,9 +18,7 @@ namespace UnityEngine
                 return cameras.FirstOrDefault(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
             }
         }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; }
 
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -43,17 +41,14 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color { get; set; } = Color.white;
-        public Shader shader { get; set; }
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { color = source.color; shader = source.shader; name = source.name; }
+        public Material(Shader shader) { }
     }
 
     // Each renderer has its own material instance, as Renderer.material gives in Unity.
     public class Renderer : Component
     {
         Material materialField;
-        public bool enabled { get; set; } = true;
         public Material material
         {
             get => materialField ?? (materialField = new Material());
@@ -82,7 +77,6 @@ namespace UnityEngine
     {
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public float time { get; set; } = 5f;
     }
 
     public class Texture : Object
@@ -91,9 +85,5 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public partial class Sprite : Object
-    {
-        public Rect rect { get; internal set; }
-        public Vector2 pivot { get; internal set; }
-    }
+    public partial class Sprite : Object { }
 }

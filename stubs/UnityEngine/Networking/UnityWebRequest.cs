@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.Networking (Unity's web requests): UnityWebRequest sent in the background, its
-// AsyncOperation to yield, and the download handlers that keep the bytes, the text or a decoded texture.
+// AsyncOperation to yield, and the download handlers that keep the bytes or a decoded texture.
 using System;
 
 namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -39,18 +38,13 @@ namespace UnityEngine.Networking
             get { return isDone ? result.error : null; }
         }
 
-        public long responseCode
-        {
-            get { return isDone ? result.responseCode : 0; }
-        }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (fetch != null)
             {
                 throw new InvalidOperationException("UnityWebRequest has already been sent");
             }
-            var operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            var operation = new UnityWebRequestAsyncOperation();
             fetch = new HttpFetch(url, method, null, null, finished =>
             {
                 if (downloadHandler != null)
@@ -82,11 +76,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-
-        public string text
-        {
-            get { return HttpFetch.Text(data); }
-        }
     }
 
     // Decodes the downloaded PNG or JPEG into a texture on the first read (on the caller's thread); null when the

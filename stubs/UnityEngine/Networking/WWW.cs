@@ -53,18 +53,15 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             fetch = new HttpFetch(url, "GET", null, null, null);
         }
 
         // Posts the form's fields.
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             fetch = new HttpFetch(url, "POST", form.data, "application/x-www-form-urlencoded", null);
         }
 
-        public string url { get; private set; }
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 
         public bool isDone

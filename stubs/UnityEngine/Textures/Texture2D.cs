@@ -83,34 +83,6 @@ namespace UnityEngine
             return true;
         }
 
-        int Index(int x, int y)
-        {
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Mathf.Clamp(x, 0, width - 1);
-                y = Mathf.Clamp(y, 0, height - 1);
-            }
-            else
-            {
-                x = ((x % width) + width) % width;
-                y = ((y % height) + height) % height;
-            }
-            return y * width + x;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return m_Pixels[Index(x, y)];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-            {
-                m_Pixels[y * width + x] = Store(color);
-            }
-        }
-
         public Color[] GetPixels()
         {
             return GetPixels(0, 0, width, height);

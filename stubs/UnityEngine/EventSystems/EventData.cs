@@ -9,12 +9,6 @@ namespace UnityEngine.EventSystems
         }
 
         public EventSystem eventSystem { get; private set; }
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -28,11 +22,8 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
     }

@@ -70,11 +70,8 @@ namespace UnityEngine
             var data = new PointerEventData(EventSystem.current)
             {
                 position = position,
-                pressPosition = position,
                 button = PointerEventData.InputButton.Left,
                 eligibleForClick = true,
-                clickCount = 1,
-                pointerEnter = target,
             };
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             data.pointerPress = pressed != null ? pressed : ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);

@@ -65,16 +65,6 @@ namespace UnityEngine.Events
             get { return m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>()); }
         }
 
-        public int GetPersistentEventCount()
-        {
-            return PersistentCalls.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return PersistentCalls[index].m_Target;
-        }
-
         // Removes the runtime listeners; the persistent ones stay, as in Unity.
         public void RemoveAllListeners()
         {
@@ -87,11 +77,6 @@ namespace UnityEngine.Events
             {
                 Calls.Add(call);
             }
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            Calls.RemoveAll(c => c.Equals(call));
         }
 
         // Persistent calls first, then runtime ones, in the order they were added. Listeners added or removed
@@ -122,11 +107,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         public void Invoke()
         {
             InvokeCalls(new object[0], c => ((UnityAction)c)());
@@ -139,11 +119,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)

@@ -73,8 +73,4 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup { }
 }

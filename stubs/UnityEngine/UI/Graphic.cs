@@ -29,17 +29,10 @@ namespace UnityEngine.UI
         }
 
         public virtual Color color { get; set; } = Color.white;
-        public virtual bool raycastTarget { get; set; } = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Text : MaskableGraphic

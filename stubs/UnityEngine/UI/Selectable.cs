@@ -32,27 +32,19 @@ namespace UnityEngine.UI
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
 
-        [NonSerialized] bool m_PointerDown;
-
-        protected bool isPointerDown
-        {
-            get { return m_PointerDown; }
-        }
-
         // Interactable itself and within every CanvasGroup above it.
         public virtual bool IsInteractable()
         {
             return interactable && CanvasGroup.Allows(transform, g => g.interactable);
         }
 
+        // No pressed state is kept; as a pointer down handler, a selectable is the object the host's pointer presses.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            m_PointerDown = eventData.button == PointerEventData.InputButton.Left && IsInteractable();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            m_PointerDown = false;
         }
     }
 

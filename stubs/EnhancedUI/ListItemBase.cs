@@ -1,4 +1,4 @@
-// Stand-in for EnhancedUI's list item base: a row of an EnhancedScroller, holding its index and data,
+// Stand-in for EnhancedUI's list item base: a row of an EnhancedScroller, holding its data,
 // and reporting a click to its scroller's itemSelected.
 using System.Collections;
 using UnityEngine;
@@ -8,13 +8,11 @@ namespace EnhancedUI
 {
     public class ListItemBase : MonoBehaviour, IPointerClickHandler
     {
-        public int index;
         public Hashtable data;
         public EnhancedScroller scroller;
 
         public virtual void SetData(int index, Hashtable data)
         {
-            this.index = index;
             this.data = data;
         }
 

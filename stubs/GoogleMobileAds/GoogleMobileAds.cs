@@ -10,13 +10,8 @@ namespace GoogleMobileAds.Api
     {
         public const int FullWidth = -1;
 
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
         public AdSize(int width, int height)
         {
-            Width = width;
-            Height = height;
         }
     }
 
@@ -38,17 +33,12 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public static class MobileAds
     {
-        public static bool Initialized { get; private set; }
-
         public static void Initialize(string appId)
         {
-            Initialized = true;
         }
     }
 
@@ -179,7 +169,7 @@ namespace GoogleMobileAds.Api
         {
             if (OnAdRewarded != null)
             {
-                OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded(this, new Reward());
             }
         }
     }

@@ -28,14 +28,6 @@ public static class Messenger
         eventTable[eventType] = (Callback<T>)eventTable[eventType] + handler;
     }
 
-    public static void RemoveListener(string eventType, Callback handler)
-    {
-        if (OnListenerRemoving(eventType, handler))
-        {
-            OnListenerRemoved(eventType, (Callback)eventTable[eventType] - handler);
-        }
-    }
-
     public static void RemoveListener<T>(string eventType, Callback<T> handler)
     {
         if (OnListenerRemoving(eventType, handler))

@@ -31,8 +31,6 @@ namespace SimpleJSON
             set { }
         }
 
-        public virtual int Count { get { return 0; } }
-
         public virtual int AsInt
         {
             get
@@ -82,11 +80,6 @@ namespace SimpleJSON
         public static implicit operator string(JSONNode node)
         {
             return node == null ? null : node.Value;
-        }
-
-        public static implicit operator JSONNode(string s)
-        {
-            return new JSONData(s);
         }
 
         // Like SimpleJSON, a missing key compares equal to null.
@@ -195,8 +188,6 @@ namespace SimpleJSON
             set { dico[key] = value ?? new JSONData(string.Empty, JSONData.Kind.Null); }
         }
 
-        public override int Count { get { return dico.Count; } }
-
         internal override void Write(JsonWriter writer)
         {
             writer.WriteStartObject();
@@ -228,8 +219,6 @@ namespace SimpleJSON
                 }
             }
         }
-
-        public override int Count { get { return list.Count; } }
 
         public void Add(JSONNode node)
         {
@@ -266,8 +255,6 @@ namespace SimpleJSON
 
         public JSONData(string value) : this(value, Kind.String) { }
         public JSONData(int value) : this(value.ToString(CultureInfo.InvariantCulture), Kind.Number) { }
-        public JSONData(float value) : this(value.ToString("R", CultureInfo.InvariantCulture), Kind.Number) { }
-        public JSONData(double value) : this(value.ToString("R", CultureInfo.InvariantCulture), Kind.Number) { }
         public JSONData(bool value) : this(value ? "true" : "false", Kind.Bool) { }
 
         internal JSONData(string value, Kind kind)

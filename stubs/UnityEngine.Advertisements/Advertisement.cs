@@ -21,11 +21,9 @@ namespace UnityEngine.Advertisements
     {
         public static bool isSupported { get { return true; } }
         public static bool isInitialized { get; private set; }
-        public static bool testMode { get; private set; }
 
         public static void Initialize(string gameId, bool testMode)
         {
-            Advertisement.testMode = testMode;
             isInitialized = true;
         }
 

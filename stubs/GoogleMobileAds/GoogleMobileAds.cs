@@ -10,13 +10,8 @@ namespace GoogleMobileAds.Api
     {
         public const int FullWidth = -1;
 
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
         public AdSize(int width, int height)
         {
-            Width = width;
-            Height = height;
         }
     }
 
@@ -38,17 +33,12 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public static class MobileAds
     {
-        public static bool Initialized { get; private set; }
-
         public static void Initialize(string appId)
         {
-            Initialized = true;
         }
     }
 
@@ -57,16 +47,10 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public string AdUnitId { get; private set; }
-        public AdSize Size { get; private set; }
-        public AdPosition Position { get; private set; }
         public bool IsShown { get; private set; }
 
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            Size = size;
-            Position = position;
         }
 
         // A loaded banner shows itself, as AdMob's does.
@@ -90,22 +74,17 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // Not AdMob's API: the load and show the interstitial and the rewarded video share. LoadAd loads at once;
+    // a shown ad closes on the next frame, as the player dismisses it.
+    public abstract class FullScreenAd
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        private bool loaded;
+        private protected bool loaded;
 
-        public string AdUnitId { get; private set; }
-
-        public InterstitialAd(string adUnitId)
-        {
-            AdUnitId = adUnitId;
-        }
-
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
             loaded = true;
             if (OnAdLoaded != null)
@@ -129,11 +108,29 @@ namespace GoogleMobileAds.Api
             // The player closes it on the next frame
             UnityEngine.Host.NextFrame(() =>
             {
+                Closing();
                 if (OnAdClosed != null)
                 {
                     OnAdClosed(this, EventArgs.Empty);
                 }
             });
+        }
+
+        // On the frame the ad closes, just before OnAdClosed.
+        protected virtual void Closing()
+        {
+        }
+    }
+
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
         }
 
         public void Destroy()
@@ -142,7 +139,7 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : FullScreenAd
     {
         internal static RewardBasedVideoAd instance;
 
@@ -158,48 +155,22 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-
-        private bool loaded;
 
         private RewardBasedVideoAd() { }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-            if (OnAdLoaded != null)
-            {
-                OnAdLoaded(this, EventArgs.Empty);
-            }
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load();
         }
 
         // The video plays through at once: rewarded, then closed, on the next frame.
-        public void Show()
+        protected override void Closing()
         {
-            if (!loaded)
+            if (OnAdRewarded != null)
             {
-                return;
+                OnAdRewarded(this, new Reward());
             }
-            loaded = false;
-            UnityEngine.Host.NextFrame(() =>
-            {
-                if (OnAdRewarded != null)
-                {
-                    OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-                }
-                if (OnAdClosed != null)
-                {
-                    OnAdClosed(this, EventArgs.Empty);
-                }
-            });
         }
     }
 }

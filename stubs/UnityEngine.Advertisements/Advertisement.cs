@@ -21,11 +21,9 @@ namespace UnityEngine.Advertisements
     {
         public static bool isSupported { get { return true; } }
         public static bool isInitialized { get; private set; }
-        public static bool testMode { get; private set; }
 
         public static void Initialize(string gameId, bool testMode)
         {
-            Advertisement.testMode = testMode;
             isInitialized = true;
         }
 
@@ -47,7 +45,6 @@ namespace UnityEngine.Advertisements
         public static class Banner
         {
             public static bool isLoaded { get; private set; }
-            public static bool isShown { get; private set; }
 
             public static void Load(string placementId, BannerLoadOptions options)
             {
@@ -68,12 +65,10 @@ namespace UnityEngine.Advertisements
 
             public static void Show(string placementId)
             {
-                isShown = isLoaded;
             }
 
             public static void Hide(bool destroy = false)
             {
-                isShown = false;
                 if (destroy)
                 {
                     isLoaded = false;

@@ -23,12 +23,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
 
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -53,7 +51,6 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
-        public bool availableToPurchase { get { return true; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
         public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }

@@ -12,10 +12,6 @@ namespace UnityEngine.UI
         public Color normalColor;
         public Color highlightedColor;
         public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
 
         public static ColorBlock defaultColorBlock
         {
@@ -26,10 +22,6 @@ namespace UnityEngine.UI
                     normalColor = new Color(1f, 1f, 1f, 1f),
                     highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
                     pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-                    selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f,
                 };
             }
         }
@@ -39,14 +31,6 @@ namespace UnityEngine.UI
     {
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-
-        [NonSerialized] bool m_PointerDown;
-
-        protected bool isPointerDown
-        {
-            get { return m_PointerDown; }
-        }
 
         // Interactable itself and within every CanvasGroup above it.
         public virtual bool IsInteractable()
@@ -54,14 +38,13 @@ namespace UnityEngine.UI
             return interactable && CanvasGroup.Allows(transform, g => g.interactable);
         }
 
+        // No pressed state is kept; as a pointer down handler, a selectable is the object the host's pointer presses.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            m_PointerDown = eventData.button == PointerEventData.InputButton.Left && IsInteractable();
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            m_PointerDown = false;
         }
     }
 

@@ -19,6 +19,7 @@ public class LibraryTests : SceneTest
         Boot(false);
         Scene.GameLogic.playerLang = "fr";
         Assert.True(Scene.RunUntilMainMenu());
+        Until(() => !TextManager.IsRetrieving());   // the boot waits 10 s of game time for the texts, less than a cold server may take
         Assert.Equal("Convertir 5 gemmes en 100 pièces ?", TextManager.Tr("_POPUP_PURCHASE_SOFT_MESSAGE", "Convert {0} gems into {1} coins?", 5, 100));
 
         TextManager.LoadText(false, "us", Scene.Config.url_root, 0);

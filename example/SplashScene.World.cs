@@ -174,6 +174,7 @@ public sealed partial class SplashScene
         cameraObject.transform.position = new Vector3(0, 20, -1.5f);
         cameraObject.transform.rotation = Quaternion.Euler(90, 0, 0);
         Camera = cameraObject.AddComponent<Camera>();
+        Camera.orthographic = true;
         Camera.orthographicSize = 10f;     // 20 units over the 1920 pixels: the arena above the hand
         cameraObject.AddComponent<CameraShake>();
 

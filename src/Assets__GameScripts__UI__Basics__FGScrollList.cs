@@ -120,8 +120,9 @@ public class FGScrollList : MonoBehaviour
 
     public void JumpToIndex(InputField jumpToInput)
     {
-        float index = (float)Convert.ToDouble(jumpToInput.text);
-        listScroller.JumpToIndex(index);
+        float index;
+        if (float.TryParse(jumpToInput.text, out index))
+            listScroller.JumpToIndex(index);
     }
 
     public float GetCurrentIndex()

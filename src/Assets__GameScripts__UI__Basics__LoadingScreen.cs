@@ -57,9 +57,11 @@ public class LoadingScreen : MonoBehaviour
             loadingBarFiller.fillAmount = Mathf.Lerp(startProgression, targetProgress, elapsedTime / timeToProgress);
             // Affiche number in %
             loadingText.text = Mathf.RoundToInt(Mathf.Lerp(startProgression, targetProgress, elapsedTime/ timeToProgress) * 100) + "%";
-            elapsedTime += Time.fixedDeltaTime;
+            elapsedTime += Time.deltaTime;
             yield return null;
         }
+        loadingBarFiller.fillAmount = targetProgress;
+        loadingText.text = Mathf.RoundToInt(targetProgress * 100) + "%";
         currentProgressToRoutine = null;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using EnhancedUI;
 using SimpleJSON;
@@ -23,6 +24,9 @@ public class LibraryTests : SceneTest
         Assert.Equal("Convertir 5 gemmes en 100 pièces ?", TextManager.Tr("_POPUP_PURCHASE_SOFT_MESSAGE", "Convert {0} gems into {1} coins?", 5, 100));
 
         TextManager.LoadText(false, "us", Scene.Config.url_root, 0);
+        Until(() => !TextManager.IsRetrieving());
+        Assert.Equal("Buy coins", TextManager.Tr("_POPUP_PURCHASE_SOFT_TITLE", "?"));
+        TextManager.LoadText(false, "xx", Scene.Config.url_root, 0);   // a language the server lacks: its error page is no text
         Until(() => !TextManager.IsRetrieving());
         Assert.Equal("Buy coins", TextManager.Tr("_POPUP_PURCHASE_SOFT_TITLE", "?"));
 
@@ -139,12 +143,25 @@ public class LibraryTests : SceneTest
         Assert.True(faded);
         Assert.False(Source("Victory").isPlaying);
         Assert.Equal(1f, Source("Tada").volume);
+        Scene.Sound.PlayMusic("Tada");   // the music already on plays on
+        Host.Step();
+        Assert.True(Source("Tada").isPlaying);
         Scene.Sound.Stop("Tada");
         Assert.False(Source("Tada").isPlaying);
         Scene.Sound.Play("Shot");
         Scene.Sound.StopAllAudio();
         Assert.False(Source("Shot").isPlaying);
-        Assert.Empty(Errors);
+
+        Scene.Sound.Reset();   // the Shot still counted until its end
+        Host.Run(0.2f);
+        for (int i = 0; i < 10; i++)
+        {
+            Scene.Sound.Play("Nope");
+        }
+        Scene.Sound.PlayOneShot("Nope");
+        Scene.Sound.Play("Bomb");   // the sounds the scene lacks took no place
+        Assert.True(Source("Bomb").isPlaying);
+        Assert.Equal(Enumerable.Repeat("Error: FGSoundManager Play - sound not exist in scene  : Nope", 11), Errors);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using SplashRoyale;
 using Xunit;
@@ -10,11 +9,6 @@ using CARD = SplashRoyale.GameConstants.CARD_TYPE;
 /// <summary>The rules the match jobs rest on.</summary>
 public class MatchRulesTests : MatchScene
 {
-    List<CardInfo> AiHand()
-    {
-        return (List<CardInfo>)typeof(PlayerAi).GetField("cardsInHand", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Ai);
-    }
-
     [Fact]
     public void The_match_maker_keeps_a_rule_its_minimum_games_leaves_it_by_its_maximum_at_random_between_and_stays_on_the_last()
     {
@@ -33,12 +27,13 @@ public class MatchRulesTests : MatchScene
             Assert.All(delays.Skip(first), d => Assert.Equal(Scene.Profiles[1].minTimePickCardAI, d));
             switches.Add(first);
 
-            // The second rule's AI: a locked card teased in its hand beside a flying killer, half its cards a level up
+            // The second rule's AI: a locked card teased in its hand beside a flying killer, half its deck a level up, the other half up to a level up at random
             List<CardInfo> hand = AiHand();
             Assert.Equal(GameConstants.HAND_SIZE, hand.Count);
             Assert.Contains(hand, c => !Scene.Database.IsCardUnlocked(c.Id));
             Assert.Contains(hand, c => c.Type == CARD.UNIT && ((Unit)c.EntitiesPattern[0].entityPrefab).Attackable == GameConstants.UNIT_ATTACKABLE.ALL);
-            Assert.Equal(new[] { 1, 1, 1, 1, 1, 2, 2, 2, 2 }, Scene.Ai.CardLevels.Values.OrderBy(level => level));
+            Assert.All(Scene.Ai.CardLevels.Values, level => Assert.InRange(level, 1, 2));
+            Assert.InRange(Scene.Ai.CardLevels.Values.Count(level => level == 2), 4, 8);
         }
         Assert.Equal(new[] { 1, 2, 3 }, switches.OrderBy(i => i));   // rule 0: at least 1 game, at most 3, at random between
     }

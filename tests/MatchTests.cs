@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +26,11 @@ public abstract class MatchScene : SceneTest
     protected CardInfo CardNamed(string name)
     {
         return Scene.Cards.First(c => c.Name == name);
+    }
+
+    protected List<CardInfo> AiHand()
+    {
+        return (List<CardInfo>)typeof(PlayerAi).GetField("cardsInHand", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Ai);
     }
 
     protected Unit[] Units(TEAM team)
@@ -76,6 +83,7 @@ public class MatchTests : MatchScene
         Assert.False(Scene.LoadingScreen.IsActive());
         Assert.True(Scene.FightPanel.activeInHierarchy, Scene.Describe());
         Assert.True(fill > 0.9f);
+        Assert.True(Scene.Database.Initialized);
         Assert.Equal(12, Scene.Database.Cards.Count);
         Assert.Equal(Enumerable.Range(1, 8), Scene.Database.UnlockedCards.Keys.OrderBy(id => id));
         Assert.Equal(8, Scene.Database.CardsInDeck.Count);
@@ -151,6 +159,7 @@ public class MatchTests : MatchScene
     public void G4_The_AI_plays_its_cards()
     {
         StartMatch();
+        Scene.Ai.RandomFlyingAI = 1;   // the AI answers every flying unit it can afford to, not one in 3 at random
         Host.Run(2.1f);
         Assert.NotNull(Scene.Player.SpawnCard(CardNamed("Bat Pair"), new Vector3(-3, 0, -7.5f)));
         Unit[] bats = Units(TEAM.BOTTOM_TEAM);
@@ -158,7 +167,16 @@ public class MatchTests : MatchScene
         Unit killer = bats.First(b => b.assignedAI != null).assignedAI;
         Assert.Equal(TEAM.TOP_TEAM, killer.Team);
         Assert.NotEqual(GameConstants.UNIT_ATTACKABLE.GROUND, killer.Attackable);
-        Assert.Contains(bats, b => Mathf.Abs(b.transform.position.x - killer.transform.position.x) < 0.01f);
+        float played = Units(TEAM.TOP_TEAM).Average(u => u.transform.position.x);   // the killer card, played at a bat's x
+        Assert.Contains(bats, b => Mathf.Abs(b.transform.position.x - played) < 0.01f);
+
+        foreach (CardInfo card in Scene.Cards.Where(c => c.Type == GameConstants.CARD_TYPE.UNIT))
+        {
+            ((Unit)card.EntitiesPattern[0].entityPrefab).Attackable = GameConstants.UNIT_ATTACKABLE.GROUND;
+        }
+        Scene.MatchMaker.OnStartGame();   // an AI owning no card that hits flying units: its hand is dealt from its other cards
+        Assert.DoesNotContain(null, AiHand());
+        Host.Run(6);
         Assert.Empty(Errors);
     }
 

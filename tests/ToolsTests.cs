@@ -2,8 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
@@ -105,6 +110,11 @@ public class ToolsTests : SceneTest
         Host.Run(2f);
         Assert.Equal(1, ends);
         Assert.Equal(string.Empty, refill.globalText.text);
+        refill.InitTimer(5f, 5);
+        Host.Run(3f);
+        refill.ResetTime();   // back to its max time, counted from now
+        Host.Run(1.5f);
+        Assert.Equal("4s", refill.globalText.text);
 
         Host.Click(Scene.FightButton.gameObject);
         Host.Step();
@@ -115,6 +125,12 @@ public class ToolsTests : SceneTest
         Host.Run(2.1f);
         Assert.Equal("0:00", Scene.Timer.Display.text);
         Assert.False(Scene.Game.IsGameRunning);
+
+        Timer alone = new GameObject("Timer").AddComponent<Timer>();   // no listener to its end
+        alone.Display = alone.gameObject.AddComponent<Text>();
+        alone.Seconds = 0.5f;
+        Host.Run(1f);
+        Assert.Equal("0:00", alone.Display.text);
         Assert.Empty(Errors);
     }
 
@@ -213,6 +229,14 @@ public class ToolsTests : SceneTest
         reader.ReadBytes(path);
         Until(reader.IsDone);
         Assert.Equal(new byte[] { 1, 2, 3 }, reader.GetData());
+        string pipe = path + ".fifo";   // a read that waits for the pipe's writer
+        Assert.Equal(0, mkfifo(pipe, 0x1B6));
+        writer.ReadBytes(pipe);
+        Assert.True(writer.IsBusy());
+        Assert.False(writer.IsDone());
+        File.WriteAllBytes(pipe, new byte[] { 4, 5 });
+        Until(writer.IsDone);
+        Assert.Equal(new byte[] { 4, 5 }, writer.GetData());
 
         SumTask task = new SumTask(new GameObject("Executor").AddComponent<Executor>());
         task.start();
@@ -229,6 +253,9 @@ public class ToolsTests : SceneTest
         Assert.Equal(144, job.Output);
         Assert.Equal(1, job.Finished);
     }
+
+    [DllImport("libc", SetLastError = true)]
+    static extern int mkfifo(string path, uint mode);
 
     static IEnumerator Wait(IEnumerator inner, Action then)
     {
@@ -287,10 +314,28 @@ public class ToolsTests : SceneTest
         Application.LogCallback onLog = (condition, stack, type) => logs.Add(condition);
         Application.logMessageReceived += onLog;
         Boot(false);
-        Host.Step();
-        Application.logMessageReceived -= onLog;
-        Assert.Contains("This is the message you received " + LocalGameServers.GreetingReply, logs);
+        Until(() => logs.Contains("This is the message you received " + LocalGameServers.GreetingReply));
         Assert.Contains("This message was sent from 127.0.0.1 on their port number " + Servers.UdpPort, logs);
+
+        using (UdpClient late = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))   // a host that answers a second late
+        {
+            Host.Reset();
+            Boot(false);
+            Scene.Network.Port = ((IPEndPoint)late.Client.LocalEndPoint).Port;
+            bool answered = false;
+            Task.Run(() =>
+            {
+                IPEndPoint game = new IPEndPoint(IPAddress.Any, 0);
+                late.Receive(ref game);
+                Thread.Sleep(1000);
+                answered = true;
+                late.Send(Encoding.ASCII.GetBytes("Late"), 4, game);
+            });
+            Host.Step(3);
+            Assert.False(answered);   // the frames went on without the reply
+            Until(() => logs.Contains("This is the message you received Late"));
+        }
+        Application.logMessageReceived -= onLog;
     }
 
     static BannerView Banner(AdsManager ads)

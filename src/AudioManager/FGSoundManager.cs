@@ -58,17 +58,16 @@ public partial class FGSoundManager : MonoBehaviour
             }
         }
 
-        audioSubCounter++;
-        globalCounter++;
-        audioCounters[audioSourceName] = audioSubCounter;
-
-
         Transform t = GameObject.Find("Sounds").transform.Find(audioSourceName);
         if (t == null)
         {
             Debug.LogError("FGSoundManager Play - sound not exist in scene  : " + audioSourceName);
             return;
         }
+
+        audioSubCounter++;
+        globalCounter++;
+        audioCounters[audioSourceName] = audioSubCounter;
 
         AudioSource source = t.GetComponent<AudioSource>();
         source.Play();
@@ -148,7 +147,7 @@ public partial class FGSoundManager : MonoBehaviour
             yield return null;
         }
 
-        if (currentAudioSource != null)
+        if (currentAudioSource != null && currentAudioSource != nextAudioSource)
         {
             currentAudioSource.volume = 0.0f;
             currentAudioSource.Stop();
@@ -193,11 +192,18 @@ public partial class FGSoundManager : MonoBehaviour
             }
         }
 
+        Transform t = GameObject.Find("Sounds").transform.Find(audioSourceName);
+        if (t == null)
+        {
+            Debug.LogError("FGSoundManager Play - sound not exist in scene  : " + audioSourceName);
+            return;
+        }
+
         audioSubCounter++;
         globalCounter++;
         audioCounters[audioSourceName] = audioSubCounter;
 
-        AudioSource source = GameObject.Find("Sounds").transform.Find(audioSourceName).GetComponent<AudioSource>();
+        AudioSource source = t.GetComponent<AudioSource>();
 
         source.PlayOneShot(source.clip);
         StartCoroutine(CoroutineWaitEndPlay(audioSourceName, source.clip));
@@ -231,7 +237,10 @@ public partial class FGSoundManager : MonoBehaviour
     IEnumerator CoroutineWaitEndPlay(string audioSourceName, AudioClip clip)
     {
         yield return new WaitForSeconds(clip.length);
-        audioCounters[audioSourceName]--;
+        if (audioCounters.ContainsKey(audioSourceName))
+        {
+            audioCounters[audioSourceName]--;
+        }
         globalCounter--;
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
                 return cameras.FirstOrDefault(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
             }
         }
+        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
 
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;

@@ -319,7 +319,7 @@ namespace SplashRoyale
                 chooseACardToReplaceText.alpha = Mathf.Lerp(finalPos, startPos, Mathf.Min(timer / time, 1f));
 
                 //If we show card in locked container
-                if (cardLockedContainer.transform.childCount > 1)
+                if (cardLockedContainer.transform.childCount > 0)
                 {
                     cardLockedContainer.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));
                     cardLockedSeparator.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));

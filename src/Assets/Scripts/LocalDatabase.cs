@@ -90,7 +90,7 @@ namespace SplashRoyale {
         }
 
         public bool Initializing                { get { return routineInit != null; } }
-        public bool Initialized                 { get; private set; }
+        public bool Initialized                 { get { return initialized; } }
 
         public List<CardInfo> OrderedCards      { get { return orderedCards; } }
         public Dictionary<int, CardInfo> Cards  { get { return mapedCards; } }                          // Card id into card info

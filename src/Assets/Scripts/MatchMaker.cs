@@ -196,14 +196,14 @@ namespace SplashRoyale {
                 if (LocalDatabase.Instance.CardLevels.ContainsKey(card.Id))
                     cardLevel                           = LocalDatabase.Instance.CardLevels[card.Id];
 
-                if (playerInDeckCardIncreaseCount       > 0)
+                if (playerInDeckCardIncreaseCount       > 0 && cardsInDeck.Contains(card))
                 {
                     cardLevel                           += profile.deltaPlayerLevel;
                     playerInDeckCardIncreaseCount--;
                 }
-                else if (playerInDeckCardRandomiseCount > 0)
+                else if (playerInDeckCardRandomiseCount > 0 && cardsInDeck.Contains(card))
                 {
-                    cardLevel                           += UnityEngine.Random.Range(0, profile.deltaPlayerLevel);
+                    cardLevel                           += UnityEngine.Random.Range(0, profile.deltaPlayerLevel + 1);
                     playerInDeckCardRandomiseCount--;
                 }
                 cardLevel                               = Mathf.Clamp(cardLevel, 1, card.maxLevel);

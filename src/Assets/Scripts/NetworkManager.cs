@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -8,7 +9,7 @@ namespace SplashRoyale {
 public class NetworkManager : MonoBehaviour
 {
     [NonSerialized]
-    public NetworkManager Instance;
+    public static NetworkManager Instance;
     UdpClient UdpClient;
     public int Port;
     public string RemoteIp;
@@ -19,9 +20,19 @@ public class NetworkManager : MonoBehaviour
             Instance = this;
             UdpClient = new UdpClient();
         }
+        else
+        {
+            Destroy(this);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (UdpClient != null)
+            UdpClient.Close();
     }
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         UdpClient.Connect(RemoteIp, Port);
         //Sends a message to the host to say that I'm here
@@ -29,7 +40,9 @@ public class NetworkManager : MonoBehaviour
         UdpClient.Send(sendBytes, sendBytes.Length);
         //IPEndPoint object will allow us to read datagrams sent from any source.
         IPEndPoint RemoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
-        // Blocks until a message returns on this socket from a remote host.
+        // Waits, frame after frame, until a message returns on this socket from a remote host.
+        while (UdpClient.Available == 0)
+            yield return null;
         Byte[] receiveBytes = UdpClient.Receive(ref RemoteIpEndPoint);
         string returnData = Encoding.ASCII.GetString(receiveBytes);
 

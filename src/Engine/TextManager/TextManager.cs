@@ -249,7 +249,9 @@ public class TextManager : MonoBehaviour {
         }
 
 
-        XmlToDico(www.text);
+        if (string.IsNullOrEmpty(www.error))
+            XmlToDico(www.text);
+        www.Dispose();
         if (textManagerDB)
         {
             Hashtable param = new Hashtable();

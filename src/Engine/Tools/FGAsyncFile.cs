@@ -29,23 +29,26 @@ public class FGAsyncFile
     {
         data = null;
         busy = true;
+        done = false;
         this.path = path;
         data = bytes;
-        ThreadPool.QueueUserWorkItem(ThreadWriteBytes);
+        ThreadPool.QueueUserWorkItem(ThreadWriteBytes, new KeyValuePair<string, byte[]>(path, bytes));
     }
 
     private void ThreadWriteBytes(object stateInfo)
     {
+        KeyValuePair<string, byte[]> job = (KeyValuePair<string, byte[]>)stateInfo;   // the path and bytes of this call
 
         Thread.CurrentThread.Priority = this.priority;
         try {
 
-            Directory.CreateDirectory(Directory.GetParent(path).ToString());
-            File.WriteAllBytes(path, data);
+            Directory.CreateDirectory(Directory.GetParent(job.Key).ToString());
+            File.WriteAllBytes(job.Key, job.Value);
 
         }
         catch (Exception)
         {
+            data = null;   // not written: ContainData tells, as after a failed read
         }
 
         done = true;
@@ -55,6 +58,8 @@ public class FGAsyncFile
     public void ReadBytes(string path)
     {
         data = null;
+        busy = true;
+        done = false;
         this.path = path;
         ThreadPool.QueueUserWorkItem(ThreadReadyBytes);
     }
@@ -146,8 +151,8 @@ public abstract class FGAsyncTask
 
         thread = new System.Threading.Thread(ProcessAsyncThread);
         thread.Priority = this.priority;
-        thread.Start();
         executor.StartCoroutine(RoutineTaskContainer = RoutineMainThread());
+        thread.Start();
     }
 
     public void Abort()

@@ -122,7 +122,11 @@ public class AdsManager : MonoBehaviour
         // Initialize Unity ads
         if (Advertisement.isSupported)
         {
+#if UNITY_IOS
+            Advertisement.Initialize(gameIdIOSUnityAds, isTestMode);
+#else
             Advertisement.Initialize(gameIdAndroidUnityAds, isTestMode);
+#endif
         }
         else
         {
@@ -130,11 +134,19 @@ public class AdsManager : MonoBehaviour
         }
 
         // Initialize AdMob ads
+#if UNITY_IOS
+        MobileAds.Initialize(gameIdIOSAdMob);
+
+        bannerAdMobId = bannerIOSAdMobId;
+        skippableVideoAdMobId = skippableVideoIOSAdMobId;
+        rewardedVideoAdMobId = rewardedVideoIOSAdMobId;
+#else
         MobileAds.Initialize(gameIdAndroidAdMob);
 
         bannerAdMobId = bannerAndroidAdMobId;
         skippableVideoAdMobId = skippableVideoAndroidAdMobId;
         rewardedVideoAdMobId = rewardedVideoAndroidAdMobId;
+#endif
 
 		if (videoProvider == AdsProvider.GoogleAdMob) {
             InitAdMobRewardedVideo();
@@ -143,7 +155,7 @@ public class AdsManager : MonoBehaviour
         }
 
 		if (bannerProvider == AdsProvider.UnityAds) {
-			while (Advertisement.isInitialized == false) {
+			while (Advertisement.isSupported && Advertisement.isInitialized == false) {
 				yield return new WaitForSecondsRealtime(1);
 			}
 
@@ -339,9 +351,11 @@ public class AdsManager : MonoBehaviour
             case ShowResult.Skipped:
                 Debug.Log(typeof(AdsManager).Name + "::OnRewardedUnityAdFinsished The RewardedAd was skipped before reaching the end.");
                 lastAdTime = Time.unscaledTime;
+                RewardedAdClosed(AdsProvider.UnityAds);
                 break;
             case ShowResult.Failed:
                 Debug.LogError(typeof(AdsManager).Name + "::OnRewardedUnityAdFinsished The RewardedAd failed to be shown.");
+                RewardedAdClosed(AdsProvider.UnityAds);
                 break;
         }
     }

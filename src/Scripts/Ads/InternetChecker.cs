@@ -32,6 +32,7 @@ public class InternetChecker : MonoBehaviour
                 Debug.Log(LogHeader + (access ? "Internet access retrieved" : "No internet access: " + www.error));
             }
             HasInternetAccess = access;
+            www.Dispose();
 
             yield return new WaitForSecondsRealtime(timeToWaitBetweenPings);
         }

@@ -45,9 +45,13 @@ namespace SplashRoyale
                 cardsInDeck.Add(card);
             }
 
-            cardsInDeck.Add(GetFlyingUnitKiller(ownedCards));
+            CardInfo flyingUnitKiller = GetFlyingUnitKiller(ownedCards);
+            if (flyingUnitKiller != null)
+            {
+                cardsInDeck.Add(flyingUnitKiller);
 
-            ownedCards.Remove(cardsInDeck[cardsInDeck.Count-1]);
+                ownedCards.Remove(cardsInDeck[cardsInDeck.Count-1]);
+            }
 
             // Fill the remaining cards of the deck
             while (cardsInDeck.Count < GameConstants.DECK_SIZE)
@@ -168,7 +172,7 @@ namespace SplashRoyale
                             // Play near friend unit
                             if (unit.Team != GameConstants.ENTITY_TEAM.BOTTOM_TEAM)
                                 continue;
-                            if (unit.transform.position.z > (Grid.Instance.ZBottomBorder - Grid.Instance.ZTopBorder) / 2)
+                            if (unit.transform.position.z > (Grid.Instance.ZBottomBorder + Grid.Instance.ZTopBorder) / 2)
                                 continue;                          
 
                             friendNearUnit = unit;

@@ -47,7 +47,7 @@ public class Timer : MonoBehaviour {
             if (Seconds <= 0)
             {
                 Seconds = 0;
-                CompleteTimerEvent(InitialValue);
+                CompleteTimerEvent?.Invoke(InitialValue);
             }
 
             RefreshDisplay();

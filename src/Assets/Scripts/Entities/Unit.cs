@@ -323,7 +323,7 @@ namespace SplashRoyale
                 { 
                     angle = Mathf.Lerp(autoFireStartAngle, autoFireEndAngle, autoFireCurrAngle / duration);
                 }
-                firedirection = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), Body.position.y, Mathf.Sin(angle * Mathf.Deg2Rad)).normalized * (Team == GameConstants.ENTITY_TEAM.TOP_TEAM ? -1 : 1);
+                firedirection = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), 0, Mathf.Sin(angle * Mathf.Deg2Rad)).normalized * (Team == GameConstants.ENTITY_TEAM.TOP_TEAM ? -1 : 1);
             }
 
             return firedirection;

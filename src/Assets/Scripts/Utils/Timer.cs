@@ -104,6 +104,7 @@ public class FGTimer : MonoBehaviour
 	public void ResetTime ()
 	{
 		endTimer = false;
+		this.timeReference = TimeUtils.GetTimeStamp();
 
 		if (this.mode == TimerMode.Countdown)
 		{
@@ -118,6 +119,7 @@ public class FGTimer : MonoBehaviour
 	public void ResetCounter()
 	{
 		endTimer = false;
+		this.timeReference = TimeUtils.GetTimeStamp();
 		this.timer = 0;
 	}
 
@@ -236,7 +238,7 @@ public class FGTimer : MonoBehaviour
 	public float GetTimer()
 	{
 		var timePassed = (float)(TimeUtils.GetTimeStamp() - timeReference);
-		return this.timer - timePassed;
+		return mode == TimerMode.Counter ? this.timer + timePassed : this.timer - timePassed;
 	}
 
 	public void SetTimer (float timer)

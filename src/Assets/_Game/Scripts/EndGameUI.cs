@@ -91,7 +91,7 @@ namespace SplashRoyale
             myPlayerWinnerBlock.SetActive(wonByInkAmount ? false : myPlayerWon);
             opponentWinnerBlock.SetActive(wonByInkAmount ? false : !myPlayerWon);
             opponentName.text = _opponentDatas.pseudo;
-            opponentCountryFlag.sprite = Resources.Load<Sprite>("CountryFlags\\" + _opponentDatas.countryCode);
+            opponentCountryFlag.sprite = Resources.Load<Sprite>("CountryFlags/" + _opponentDatas.countryCode);
             winnerByInkTxt.gameObject.SetActive(wonByInkAmount);
 
             InitUnlockedCardsContainer(unlockedCardsThisRound);

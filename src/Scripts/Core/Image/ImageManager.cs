@@ -519,6 +519,8 @@ public class ImageManager : MonoBehaviour
             {
                 if (rawImage != null)
                 {
+                    if (image != null)
+                        DestroyImmediate(image);   // the texture of an earlier failed decoding
                     if (format.ToUpper().Equals("PNG"))
                         image = new Texture2D(2, 2, TextureFormat.ARGB32, false);
                     else
@@ -684,7 +686,7 @@ public class ImageManager : MonoBehaviour
                                 else
                                 {
                                     //Must be used if automatic format detection does not work since it would lead to erasure of asset extension
-                                    cachedImage.format = cachedImage.fileName.ToUpper().EndsWith(".PNG") ? ".png" : ".jpg";
+                                    cachedImage.format = cachedImage.fileName.ToUpper().EndsWith(".PNG") ? "png" : "jpg";
                                     cachedImage.rawImage = imageDataFromDisk;
                                     this.currentLoadingState = ImageLoaderThreadSate.DONE;
                                 }
@@ -702,9 +704,10 @@ public class ImageManager : MonoBehaviour
                                 {
                                     cachedImage.rawImage = this.pictureRequest.bytes;
                                     //Must be used if automatic format detection does not work since it would lead to erasure of asset extension
-                                    cachedImage.format = cachedImage.fileName.ToUpper().EndsWith(".PNG") ? ".png" : ".jpg";
+                                    cachedImage.format = cachedImage.fileName.ToUpper().EndsWith(".PNG") ? "png" : "jpg";
                                     StoreImageInHardDisk(cachedImage.rawImage);
                                 }
+                                this.pictureRequest.Dispose();
 
                                 this.currentLoadingState = ImageLoaderThreadSate.DONE;
                                 break;
@@ -764,6 +767,7 @@ public class ImageManager : MonoBehaviour
 
             public void InternalDestroy()
             {
+                destroying = true;
                 if (loader != null)
                 {
                     loader.Abort();
@@ -774,7 +778,8 @@ public class ImageManager : MonoBehaviour
                     DestroyImmediate(image);
                 }
                 rawImage = null;
-                category.RemoveCachedImage(fileName);
+                if (category.images.TryGetValue(fileName, out CachedImage cached) && cached == this)   // not a newer version's entry
+                    category.RemoveCachedImage(fileName);
             }
         }
     }

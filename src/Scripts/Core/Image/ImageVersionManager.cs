@@ -34,17 +34,21 @@ public class ImageVersionManager
 
     public void SetImageVersion(string categoryName, string fileName, int newVersion, string format = "png")
     {
-        Dictionary<string, ImageVersionManager.ImageVersion> categoryImages;
-        if (!versions.TryGetValue(categoryName, out categoryImages))
+        // The writing thread enumerates the versions under this lock
+        lock (fileVersionLock)
         {
-            categoryImages = new Dictionary<string, ImageVersionManager.ImageVersion>();
-            versions[categoryName] = categoryImages;
+            Dictionary<string, ImageVersionManager.ImageVersion> categoryImages;
+            if (!versions.TryGetValue(categoryName, out categoryImages))
+            {
+                categoryImages = new Dictionary<string, ImageVersionManager.ImageVersion>();
+                versions[categoryName] = categoryImages;
+            }
+            ImageVersionManager.ImageVersion imageVersion;
+            imageVersion.ID = fileName;
+            imageVersion.format = format;
+            imageVersion.version = newVersion;
+            categoryImages[fileName] = imageVersion;
         }
-        ImageVersionManager.ImageVersion imageVersion;
-        imageVersion.ID = fileName;
-        imageVersion.format = format;
-        imageVersion.version = newVersion;
-        categoryImages[fileName] = imageVersion;
     }
 
     public void ReadVersions()

@@ -288,7 +288,7 @@ namespace SplashRoyale
                 fakeOpponnentDatas = FakePlayerDatasManager.GetRandomOpponent();
 				OpponentName.text = fakeOpponnentDatas.pseudo;
 
-                OpponentFlag.sprite = Resources.Load<Sprite>(@"CountryFlags\" + fakeOpponnentDatas.countryCode);
+                OpponentFlag.sprite = Resources.Load<Sprite>("CountryFlags/" + fakeOpponnentDatas.countryCode);
             }
 
             Opponent.SetResources(3);

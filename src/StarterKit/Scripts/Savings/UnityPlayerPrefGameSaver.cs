@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SplashRoyale;
 using UnityEngine;
 
@@ -77,7 +78,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         saveToLoad.GamesCount = PlayerPrefs.GetInt(PREF_GAMES_COUNT, 0);
 
         saveToLoad.HardLeftToWin = PlayerPrefs.GetInt(PREF_HARD_LEFT_TO_WIN, 0);
-        saveToLoad.HardLeftToWinLastRefreshTime = double.Parse(PlayerPrefs.GetString(PREF_HARD_LEFT_TO_WIN_LAST_REFRESH_TIME, "0"));
+        saveToLoad.HardLeftToWinLastRefreshTime = double.Parse(PlayerPrefs.GetString(PREF_HARD_LEFT_TO_WIN_LAST_REFRESH_TIME, "0"), CultureInfo.InvariantCulture);
 
         saveToLoad.LastGameTime = new DateTime(long.Parse(PlayerPrefs.GetString(PREF_LAST_GAME_TIME, "0")));
        
@@ -145,7 +146,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         PlayerPrefs.SetInt(PREF_GAMES_COUNT, ((GameSnapshot)save).GamesCount);
 
         PlayerPrefs.SetInt(PREF_HARD_LEFT_TO_WIN, ((GameSnapshot)save).HardLeftToWin);
-        PlayerPrefs.SetString(PREF_HARD_LEFT_TO_WIN_LAST_REFRESH_TIME, ((GameSnapshot)save).HardLeftToWinLastRefreshTime.ToString());
+        PlayerPrefs.SetString(PREF_HARD_LEFT_TO_WIN_LAST_REFRESH_TIME, ((GameSnapshot)save).HardLeftToWinLastRefreshTime.ToString(CultureInfo.InvariantCulture));
         
         PlayerPrefs.SetString(PREF_LAST_GAME_TIME, ((GameSnapshot)save).LastGameTime.Ticks.ToString());
 
@@ -166,6 +167,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
             SaveCardInDeck(cardDeckInSave.Key, cardDeckInSave.Value);
         }
         PlayerPrefs.SetString(PREF_PLAYER_CARDS_IN_DECK_IDS, cardIdsInDeck);
+        PlayerPrefs.Save();
 
         if(callback != null)
         {
@@ -226,6 +228,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         string lasSaveTimeString = currentTime.Ticks.ToString();
         PlayerPrefs.SetString(PREF_LAST_CACHE_SAVE_TIME, lasSaveTimeString);
         LastSaveTime = currentTime;
+        ContainSave = true;
 
         PlayerPrefs.Save();
     }

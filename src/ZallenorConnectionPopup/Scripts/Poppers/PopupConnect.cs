@@ -60,5 +60,6 @@ public class PopupConnect : PopupAlertInputText
         this.confirmCallback = confirmCallback;
         if (confirmCallback != null)
             confirmButton.onClick.AddListener(confirmCallback);
+        confirmButton.onClick.AddListener(Close);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
  public class PopupEnterCode : PopupAlertInputText
  {
      public Text messageInfo;
-     string codeDisplay;
+     string codeDisplay = string.Empty;
      string textKeyboard = string.Empty;
      bool keyboardOpen = false;
      TouchScreenKeyboard keyBoard;
@@ -65,6 +65,7 @@ using UnityEngine;
          keyboardOpen = false;
          codeDisplay = keyBoard.text;
          inputField.text = codeDisplay;
+         keyBoard = null;
      }
  
      private void Update()
@@ -112,12 +113,9 @@ using UnityEngine;
              codeDisplay = codeDisplay.Substring(0, codeDisplay.Length - 1);
              inputField.text = codeDisplay;
          }
-         if (int.TryParse(letter.keyCode.ToString(), out int val))
+         if (letter.keyCode == KeyCode.Return || letter.keyCode == KeyCode.KeypadEnter)
          {
-             if (val == 10)
-             {
-                 CloseKeyboard();
-             }
+             CloseKeyboard();
          }
      }
  

@@ -98,7 +98,7 @@ using UnityEngine;
          newButton.gameObject.SetActive(true);
          newButton.onClick.AddListener(Close);
  
-         if (!buttons[nbButtons])
+         if (buttons.Count <= nbButtons || !buttons[nbButtons])
              buttons.Insert(nbButtons, newButton);
          else
              buttons[nbButtons] = newButton;

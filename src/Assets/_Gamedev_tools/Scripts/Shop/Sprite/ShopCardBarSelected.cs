@@ -54,6 +54,7 @@ namespace SplashRoyale
                 currencyCostText.text = CardInfo.hardPriceToUnlock.ToString();
             }
 
+            currencyBlock.SetActive(!IsUnlocked || CardInfo.maxLevel > Level);
             buttonUpgradeOrUnlock.gameObject.SetActive(true);
             buttonUse.gameObject.SetActive(IsUnlocked);
             buttonUseText.text = LocalDatabase.Instance.IsCardInDeck(CardInfo.Id) ? "Move" : "Use";

@@ -120,7 +120,7 @@ using UnityEngine;
          if (this != null)
          {
              Destroy(gameObject);
-             PopupManager.instance.Remove(this, true);
+             PopupManager.instance.Remove(this, callPopupRemoveFromStackCallback);
          }
      }
  

@@ -49,8 +49,7 @@ namespace SplashRoyale
             if (flyingUnitKiller != null)
             {
                 cardsInDeck.Add(flyingUnitKiller);
-
-                ownedCards.Remove(cardsInDeck[cardsInDeck.Count-1]);
+                ownedCards.Remove(flyingUnitKiller);
             }
 
             // Fill the remaining cards of the deck

@@ -49,8 +49,8 @@ namespace SplashRoyale
             float zMax = ZTopBorder;
                 if (info.Type != GameConstants.CARD_TYPE.SPELL)
                 {
-                    float f = (info.Type == GameConstants.CARD_TYPE.UNIT) ? GameConstants.UNIT_SPAWN_ZONE_SIZE / 2f : GameConstants.BUILDING_SPAWN_ZONE_SIZE;
-                    zMax = ZBottomBorder + Height * f;
+                    float spawnZoneSize = (info.Type == GameConstants.CARD_TYPE.UNIT) ? GameConstants.UNIT_SPAWN_ZONE_SIZE / 2f : GameConstants.BUILDING_SPAWN_ZONE_SIZE;
+                    zMax = ZBottomBorder + Height * spawnZoneSize;
                 }
 
             position.x = Mathf.Clamp(position.x, XLeftBorder, XRightBorder);

@@ -33,7 +33,7 @@ public class InkBall : MonoBehaviour {
             targetPosition = Target.Body.position;
         } else {
             Velocity = targetPosition - transform.position;
-            if (Velocity.sqrMagnitude <= 0.010000001f) {
+            if (Velocity.sqrMagnitude <= 0.1f * 0.1f) {
                 Explode();
                 return;
             }

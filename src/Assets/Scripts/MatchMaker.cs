@@ -127,7 +127,7 @@ namespace SplashRoyale {
             ProfileAI profile = rules[currentProfileIndex].profileAI;
 
             List<CardInfo> cardsInDeck                  = new List<CardInfo>();
-            List<CardInfo> cardsOutOffDeck             = new List<CardInfo>();
+            List<CardInfo> cardsOutOfDeck             = new List<CardInfo>();
 
             // Generate List of card for our AI
 
@@ -164,23 +164,23 @@ namespace SplashRoyale {
                 int index                               = UnityEngine.Random.Range(0, unusedLockedCards.Count);
                 CardInfo selectedCard                   = unusedLockedCards[index];
                 unusedLockedCards.RemoveAt(index);
-                cardsOutOffDeck.Add(selectedCard);
+                cardsOutOfDeck.Add(selectedCard);
                 playerLockedCardCount++;
             }
 
 
-            float globalPlayerIncreaseDelta             = (float)profile.percentCardsAtFixedDelta / 100f;
-            float globalPlayerRandomiseDelta            = (float)profile.percentCardsRandomToDelta / 100f;
+            float globalPlayerIncreaseDelta             = profile.percentCardsAtFixedDelta / 100f;
+            float globalPlayerRandomiseDelta            = profile.percentCardsRandomToDelta / 100f;
             globalPlayerRandomiseDelta                  = Mathf.Clamp(globalPlayerRandomiseDelta, 0, 1 - globalPlayerIncreaseDelta);
 
-            int playerInDeckCardIncreaseCount           = (int)((float)cardsInDeck.Count * globalPlayerIncreaseDelta);
-            int playerInDeckCardRandomiseCount          = (int)((float)cardsInDeck.Count * globalPlayerRandomiseDelta);
+            int playerInDeckCardIncreaseCount           = (int)(cardsInDeck.Count * globalPlayerIncreaseDelta);
+            int playerInDeckCardRandomiseCount          = (int)(cardsInDeck.Count * globalPlayerRandomiseDelta);
 
             List<CardInfo> fullCardList                 = new List<CardInfo>();
 
             foreach (CardInfo card in cardsInDeck)
                 fullCardList.Add(card);
-            foreach (CardInfo card in cardsOutOffDeck)
+            foreach (CardInfo card in cardsOutOfDeck)
                 fullCardList.Add(card);
 
             Dictionary<int, int> cardLevels             = new Dictionary<int, int>();
@@ -211,7 +211,7 @@ namespace SplashRoyale {
             }
 
             Debug.Log("Loading AI with " + cardsInDeck.Count + " Cards with " + playerLockedCardCount + " Locked player cards");
-            playerAI.GenerateDeckFromCards(cardsInDeck, cardsOutOffDeck, cardLevels);
+            playerAI.GenerateDeckFromCards(cardsInDeck, cardsOutOfDeck, cardLevels);
         }
     }
 }

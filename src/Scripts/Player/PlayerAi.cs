@@ -94,9 +94,9 @@ namespace SplashRoyale
             cardsInDeck.Add(usedCard);
             cardsInHand.Remove(usedCard);
 
-            CardInfo rewardCard = cardsInDeck[0];
+            CardInfo drawnCard = cardsInDeck[0];
             cardsInDeck.RemoveAt(0);
-            cardsInHand.Add(rewardCard);
+            cardsInHand.Add(drawnCard);
         }
 
 
@@ -193,8 +193,8 @@ namespace SplashRoyale
                     // Edit spawn pos if needed
                     if (spawnCard.Type == GameConstants.CARD_TYPE.BUILDING)
                     {
-                        float posMinusXSize = Grid.Instance.ZTopBorder - Grid.Instance.Height * GameConstants.BUILDING_SPAWN_ZONE_SIZE;
-                        spawnPos.z = UnityEngine.Random.Range(posMinusXSize, Grid.Instance.ZTopBorder);
+                        float buildingZoneMinZ = Grid.Instance.ZTopBorder - Grid.Instance.Height * GameConstants.BUILDING_SPAWN_ZONE_SIZE;
+                        spawnPos.z = UnityEngine.Random.Range(buildingZoneMinZ, Grid.Instance.ZTopBorder);
                     }
                     else if (spawnCard.Type == GameConstants.CARD_TYPE.SPELL)
                     {

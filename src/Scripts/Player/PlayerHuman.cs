@@ -56,9 +56,9 @@ namespace SplashRoyale
 
         public override bool RemoveResources(float value)
         {
-            bool r = base.RemoveResources(value);
+            bool removed = base.RemoveResources(value);
             UpdateResourcesUI();
-            return r;
+            return removed;
         }
 
         public override void SetResources(float value)

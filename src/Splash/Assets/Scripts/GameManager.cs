@@ -246,17 +246,17 @@ namespace SplashRoyale
             }
             if (IsGameRunning)
             {
-                float addResources = ResourceSpeed;
+                float resourceSpeed = ResourceSpeed;
                 if (Timer.Seconds < 30)
                 {
                     refillSpeedAcceleratedFeedback.SetActive(true);
-                    addResources *= 2;
+                    resourceSpeed *= 2;
                 }
-                float addResource = addResources * Time.deltaTime;
-                Player.AddResources(addResource);
+                float resourceGain = resourceSpeed * Time.deltaTime;
+                Player.AddResources(resourceGain);
                 if (Opponent != null)
                 {
-                    Opponent.AddResources(addResource * aiRefillTime);
+                    Opponent.AddResources(resourceGain * aiRefillTime);
                 }
             }
 
@@ -285,10 +285,10 @@ namespace SplashRoyale
 
             if (OpponentName != null)
             {
-                fakeOpponnentDatas = FakePlayerDatasManager.GetRandomOpponent();
-				OpponentName.text = fakeOpponnentDatas.pseudo;
+                fakeOpponentData = FakePlayerDatasManager.GetRandomOpponent();
+				OpponentName.text = fakeOpponentData.pseudo;
 
-                OpponentFlag.sprite = Resources.Load<Sprite>("CountryFlags/" + fakeOpponnentDatas.countryCode);
+                OpponentFlag.sprite = Resources.Load<Sprite>("CountryFlags/" + fakeOpponentData.countryCode);
             }
 
             Opponent.SetResources(3);
@@ -371,14 +371,14 @@ namespace SplashRoyale
                 topAlertArea.unitNumber++;
             }
         }
-        void OnAlertAreaExit(GameConstants.ENTITY_TEAM areaTeam, Entity enteredEntity)
+        void OnAlertAreaExit(GameConstants.ENTITY_TEAM areaTeam, Entity exitedEntity)
         {
             if (!IsGameRunning)
                 return;
 
-            Unit unit = enteredEntity.GetComponent<Unit>();
+            Unit unit = exitedEntity.GetComponent<Unit>();
             unit.isInAlertZone = false;
-            if (enteredEntity.Team.Equals(GameConstants.ENTITY_TEAM.TOP_TEAM))
+            if (exitedEntity.Team.Equals(GameConstants.ENTITY_TEAM.TOP_TEAM))
             {
                 bottomAlertArea.unitNumber--;
             }
@@ -409,7 +409,7 @@ namespace SplashRoyale
                 unitWin = winEntity;
 
                 GameObject flag = Instantiate(victoryFlag);
-                flag.gameObject.SetActive(true);
+                flag.SetActive(true);
                 flag.transform.SetParent(winEntity.transform);
                 flag.transform.position = winEntity.transform.position;
             }
@@ -484,7 +484,7 @@ namespace SplashRoyale
             {
                 endGameSoftSplatBonus = 0;
             }
-            endGameUI.Init(endGame_SoftRewardThisRound, endGameSoftSplatBonus, endGame_HardRewardThisRound, unlockedCardsThisRound, playerWon, fakeOpponnentDatas, bottomTeamScoreThisRound, topTeamScoreThisRound, wonByInkAmount);
+            endGameUI.Init(endGame_SoftRewardThisRound, endGameSoftSplatBonus, endGame_HardRewardThisRound, unlockedCardsThisRound, playerWon, fakeOpponentData, bottomTeamScoreThisRound, topTeamScoreThisRound, wonByInkAmount);
 
             yield return new WaitForSecondsRealtime(timeToWaitBeforeShowEndGame);
 			MainCamera.transform.position = initialCameraPosition;
@@ -655,7 +655,7 @@ namespace SplashRoyale
         }
         IEnumerator DisplayCurrencyAmountChangeRoutine(Text targetText, TYPE_CURRENCY type, long newAmount, float animationTime = 1)
         {
-            long currentAmount = long.Parse(targetText.text.ToString());
+            long currentAmount = long.Parse(targetText.text);
             int beginningFontSize = 60;
             int endFontSize = 80;
             float textEasingTime = 0.1f;
@@ -728,7 +728,7 @@ namespace SplashRoyale
         {
             return Units;
         }
-        public Entity AddUnit(GameConstants.ENTITY_TEAM team, CardInfo cardToSpawn, Vector3 positon)
+        public Entity AddUnit(GameConstants.ENTITY_TEAM team, CardInfo cardToSpawn, Vector3 position)
         {
             if (!IsGameRunning)
                 return null;
@@ -745,7 +745,7 @@ namespace SplashRoyale
                 {
                     Unit unitInstance = (Unit)entityInstance;
 
-                    Vector3 onXZPlanePosition = new Vector3(positon.x, 0, positon.z);
+                    Vector3 onXZPlanePosition = new Vector3(position.x, 0, position.z);
                     Vector3 spawnPosition = entity.spawnPosition + onXZPlanePosition;
                     if (team == GameConstants.ENTITY_TEAM.TOP_TEAM)
                     {
@@ -762,7 +762,7 @@ namespace SplashRoyale
                 else if (entityInstance is Spell)
                 {
                     Spell spellInstance = (Spell)entityInstance;
-                    spellInstance.Summon(positon);
+                    spellInstance.Summon(position);
                 }
 
                 entityAdded = entityInstance;
@@ -852,7 +852,7 @@ namespace SplashRoyale
 
         public Player GetPlayer(GameConstants.ENTITY_TEAM team)
         {
-            return Player.Team == team ? Player : Opponent as Player;
+            return Player.Team == team ? Player : Opponent;
         }
         #endregion
 
@@ -866,7 +866,7 @@ namespace SplashRoyale
         int endGameSoftSplatBonus;
 		float bottomTeamScoreThisRound;
 		float topTeamScoreThisRound;
-		FakePlayerData fakeOpponnentDatas;
+		FakePlayerData fakeOpponentData;
 
         private string LogHeader { get { return "[<color=#cc00ff>" + typeof(LocalDatabase).Name + "</color>] "; } }
     }

@@ -16,7 +16,7 @@ public class LoggerWindow : MonoBehaviour
         Application.logMessageReceived -= OnLogReceived;
     }
 
-    void OnLogReceived(string log, string stackTrack, LogType logType)
+    void OnLogReceived(string log, string stackTrace, LogType logType)
     {
         string colorTag = "white";
         switch (logType)
@@ -26,7 +26,7 @@ public class LoggerWindow : MonoBehaviour
             case LogType.Warning: colorTag = "yellow"; break;
         }
         logText.text += "<color="+colorTag+">";
-        logText.text += log + string.Empty;
+        logText.text += log;
         logText.text += "</color>\n";
     }
 

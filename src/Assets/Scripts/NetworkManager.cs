@@ -48,7 +48,7 @@ public class NetworkManager : MonoBehaviour
 
         // uses the IPEndPoint object to determine which of these two hosts responded.
         Debug.Log("This is the message you received " +
-                    returnData.ToString());
+                    returnData);
         Debug.Log("This message was sent from " +
                     RemoteIpEndPoint.Address.ToString() +
                     " on their port number " +

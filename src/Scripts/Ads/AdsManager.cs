@@ -230,7 +230,7 @@ public class AdsManager : MonoBehaviour
     public void ShowRewardedAd () {
         if (videoProvider == AdsProvider.UnityAds) {
             ShowOptions options = new ShowOptions {
-                resultCallback = OnRewardedUnityAdFinsished
+                resultCallback = OnRewardedUnityAdFinished
             };
             Advertisement.Show(rewardedAdPlacementId, options);
         } else if (videoProvider == AdsProvider.GoogleAdMob) {
@@ -332,29 +332,29 @@ public class AdsManager : MonoBehaviour
 
     private void OnSkippableUnityAdFinished (ShowResult result) {
         if (result == ShowResult.Failed) {
-            Debug.LogError(typeof(AdsManager).Name + "::OnSkippableUnityAdFinsished The SkippableAd failed to be shown.");
+            Debug.LogError(typeof(AdsManager).Name + "::OnSkippableUnityAdFinished The SkippableAd failed to be shown.");
         } else {
             lastAdTime = Time.unscaledTime;
-            Debug.Log(typeof(AdsManager).Name + "::OnSkippableUnityAdFinsished SkippableAd add shown successfully");
+            Debug.Log(typeof(AdsManager).Name + "::OnSkippableUnityAdFinished SkippableAd add shown successfully");
         }
 
         SkippableAdClosed(AdsProvider.UnityAds);
     }
 
-    private void OnRewardedUnityAdFinsished (ShowResult result) {
+    private void OnRewardedUnityAdFinished (ShowResult result) {
         switch (result) {
             case ShowResult.Finished:
-                Debug.Log(typeof(AdsManager).Name + "::OnRewardedUnityAdFinsished The RewardedAd was successfully shown.");
+                Debug.Log(typeof(AdsManager).Name + "::OnRewardedUnityAdFinished The RewardedAd was successfully shown.");
                 RewardedAdFinished(AdsProvider.UnityAds);
                 RewardedAdClosed(AdsProvider.UnityAds);
                 break;
             case ShowResult.Skipped:
-                Debug.Log(typeof(AdsManager).Name + "::OnRewardedUnityAdFinsished The RewardedAd was skipped before reaching the end.");
+                Debug.Log(typeof(AdsManager).Name + "::OnRewardedUnityAdFinished The RewardedAd was skipped before reaching the end.");
                 lastAdTime = Time.unscaledTime;
                 RewardedAdClosed(AdsProvider.UnityAds);
                 break;
             case ShowResult.Failed:
-                Debug.LogError(typeof(AdsManager).Name + "::OnRewardedUnityAdFinsished The RewardedAd failed to be shown.");
+                Debug.LogError(typeof(AdsManager).Name + "::OnRewardedUnityAdFinished The RewardedAd failed to be shown.");
                 RewardedAdClosed(AdsProvider.UnityAds);
                 break;
         }

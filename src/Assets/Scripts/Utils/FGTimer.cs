@@ -225,7 +225,7 @@ public class FGTimer : MonoBehaviour
 	public void InitTimer (float timer, int maxTime = 0)
 	{
 		if (maxTime != 0 && timer > maxTime)
-			maxTime = (int)(Mathf.CeilToInt(timer));
+			maxTime = Mathf.CeilToInt(timer);
 		this.InitText();
 		this.timeReference = TimeUtils.GetTimeStamp();
 		this.timer = timer;

@@ -105,16 +105,16 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         }
 
         // Card deck
-        string cardIdsInDeck = PlayerPrefs.GetString(PREF_PLAYER_CARDS_IN_DECK_IDS, string.Empty);
-        if (cardIdsInDeck != null && cardIdsInDeck.Length > 0)
+        string cardIndexesInDeck = PlayerPrefs.GetString(PREF_PLAYER_CARDS_IN_DECK_IDS, string.Empty);
+        if (cardIndexesInDeck != null && cardIndexesInDeck.Length > 0)
         {
-            string[] ids = cardIdsInDeck.Split(';');
-            foreach (string cardIdString in ids)
+            string[] indexes = cardIndexesInDeck.Split(';');
+            foreach (string cardIndexString in indexes)
             {
                 int cardIndex = 0;
-                if (!int.TryParse(cardIdString, out cardIndex))
+                if (!int.TryParse(cardIndexString, out cardIndex))
                 {
-                    Debug.LogWarning(LogHeader + " Failed to parse card index : " + cardIdString);
+                    Debug.LogWarning(LogHeader + " Failed to parse card index : " + cardIndexString);
                 }
                 else
                 {
@@ -138,7 +138,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
     {
         SavePlayerVictories(((GameSnapshot)save).PlayerVictories);
         SaveSoftCurrency(((GameSnapshot)save).SoftCurrency);
-        SaveHardCurreny(((GameSnapshot)save).HardCurrency);
+        SaveHardCurrency(((GameSnapshot)save).HardCurrency);
 
         PlayerPrefs.SetInt(PREF_MATCHMAKER_RULE_INDEX, ((GameSnapshot)save).MatchMakerRuleIndex);
         PlayerPrefs.SetInt(PREF_MATCHMAKER_RULE_GAME_COUNT, ((GameSnapshot)save).MatchMakerCurrentRuleGameCount);
@@ -160,13 +160,13 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         PlayerPrefs.SetString(PREF_PLAYER_CARD_IDS, cardIds);
 
         // Deck
-        string cardIdsInDeck = string.Empty;
+        string cardIndexesInDeck = string.Empty;
         foreach (KeyValuePair<int, int> cardDeckInSave in ((GameSnapshot)save).CardsInDeck)
         {
-            cardIdsInDeck += (cardIdsInDeck.Length > 0 ? ";" + cardDeckInSave.Key : cardDeckInSave.Key.ToString());
+            cardIndexesInDeck += (cardIndexesInDeck.Length > 0 ? ";" + cardDeckInSave.Key : cardDeckInSave.Key.ToString());
             SaveCardInDeck(cardDeckInSave.Key, cardDeckInSave.Value);
         }
-        PlayerPrefs.SetString(PREF_PLAYER_CARDS_IN_DECK_IDS, cardIdsInDeck);
+        PlayerPrefs.SetString(PREF_PLAYER_CARDS_IN_DECK_IDS, cardIndexesInDeck);
         PlayerPrefs.Save();
 
         if(callback != null)
@@ -178,11 +178,11 @@ public class UnityPlayerPrefGameSaver : IGameSaver
 
     private void LoadLastCacheSaveTime()
     {
-        string lastSaveTicsString = PlayerPrefs.GetString(PREF_LAST_CACHE_SAVE_TIME, string.Empty);
-        if(!string.IsNullOrEmpty(lastSaveTicsString))
+        string lastSaveTicksString = PlayerPrefs.GetString(PREF_LAST_CACHE_SAVE_TIME, string.Empty);
+        if(!string.IsNullOrEmpty(lastSaveTicksString))
         {
             ContainSave = true;
-            LastSaveTime = new DateTime(long.Parse(lastSaveTicsString));
+            LastSaveTime = new DateTime(long.Parse(lastSaveTicksString));
             Debug.Log(LogHeader + " Local save found : " + "Date=[" + LastSaveTime + "]");
         }
         else
@@ -198,7 +198,7 @@ public class UnityPlayerPrefGameSaver : IGameSaver
         UpdateSaveCacheTime();
     }
 
-    private void SaveHardCurreny(int playerHardCurrency)
+    private void SaveHardCurrency(int playerHardCurrency)
     {
         PlayerPrefs.SetInt(PREF_PLAYER_HARD_CURRENCY, playerHardCurrency);
         UpdateSaveCacheTime();
@@ -225,8 +225,8 @@ public class UnityPlayerPrefGameSaver : IGameSaver
     private void UpdateSaveCacheTime()
     {
         DateTime currentTime = DateTime.UtcNow;
-        string lasSaveTimeString = currentTime.Ticks.ToString();
-        PlayerPrefs.SetString(PREF_LAST_CACHE_SAVE_TIME, lasSaveTimeString);
+        string lastSaveTimeString = currentTime.Ticks.ToString();
+        PlayerPrefs.SetString(PREF_LAST_CACHE_SAVE_TIME, lastSaveTimeString);
         LastSaveTime = currentTime;
         ContainSave = true;
 

@@ -138,10 +138,10 @@ public partial class FGSoundManager : MonoBehaviour
                 float deltaPercent = (Time.realtimeSinceStartup - startTime) / duration;
 
                 float currentAudioDeltaVolume = deltaPercent * currentAudioStartVolume;
-                float a2DeltaVolume = (deltaPercent) * (startMaxMusicVolume - nextAudioStartVolume);
+                float nextAudioDeltaVolume = (deltaPercent) * (startMaxMusicVolume - nextAudioStartVolume);
 
                 currentAudioSource.volume = Mathf.Clamp01(currentAudioStartVolume - currentAudioDeltaVolume);
-                nextAudioSource.volume = Mathf.Clamp01(a2DeltaVolume + nextAudioStartVolume);
+                nextAudioSource.volume = Mathf.Clamp01(nextAudioDeltaVolume + nextAudioStartVolume);
             }
 
             yield return null;

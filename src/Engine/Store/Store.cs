@@ -82,7 +82,7 @@ public class Store : MonoBehaviour, IStoreListener {
 
         var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
-        List<StoreProductInitalizer> storeProductInitializer = new List<StoreProductInitalizer>();
+        List<StoreProductInitalizer> storeProductInitializers = new List<StoreProductInitalizer>();
 
         JSONNode productList = RemoteSettingsManager.GetJSON("BANK_PRODUCTS");
 
@@ -114,14 +114,14 @@ public class Store : MonoBehaviour, IStoreListener {
                 productInitalizer.Type = productType;
                 productInitalizer.Id = node["id"].Value;
 
-                storeProductInitializer.Add(productInitalizer);
+                storeProductInitializers.Add(productInitalizer);
             }
         }
 
         // Check dublicated product in the list;
         List<string> doneProductId = new List<string>();
         this.allProducts = new List<StoreProductInitalizer>();
-        foreach (StoreProductInitalizer product in storeProductInitializer)
+        foreach (StoreProductInitalizer product in storeProductInitializers)
         {
             if (!doneProductId.Contains(product.Id))
             {
@@ -142,11 +142,11 @@ public class Store : MonoBehaviour, IStoreListener {
 
 
     //  Listener
-    public void OnInitialized(IStoreController storeController, IExtensionProvider extensionPrivder)
+    public void OnInitialized(IStoreController storeController, IExtensionProvider extensionProvider)
     {
         this.storeController = storeController;
-        googleStoreExtension = extensionPrivder.GetExtension<IGooglePlayStoreExtensions>();
-        appleStoreExtension = extensionPrivder.GetExtension<IAppleExtensions>();
+        googleStoreExtension = extensionProvider.GetExtension<IGooglePlayStoreExtensions>();
+        appleStoreExtension = extensionProvider.GetExtension<IAppleExtensions>();
 
         foreach (Product product in storeController.products.all)
         {

@@ -61,17 +61,16 @@ public class FGAsyncFile
         busy = true;
         done = false;
         this.path = path;
-        ThreadPool.QueueUserWorkItem(ThreadReadyBytes);
+        ThreadPool.QueueUserWorkItem(ThreadReadBytes);
     }
-    private void ThreadReadyBytes(object stateInfo)
+    private void ThreadReadBytes(object stateInfo)
     {
 
         Thread.CurrentThread.Priority = this.priority;
 
         try
         {
-            byte[] bytes = File.ReadAllBytes(path);
-            data = bytes;
+            data = File.ReadAllBytes(path);
 
         }
         catch (System.IO.IOException)

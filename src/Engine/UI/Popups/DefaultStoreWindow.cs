@@ -59,14 +59,14 @@ public class DefaultStoreWindow : MonoBehaviour {
                 {
                     showAdProduct = true;
 
-                    DefaultStoreProductBar row = Instantiate (prefabRemoveAdsProduct, otherProductContainer, false) as DefaultStoreProductBar;
+                    DefaultStoreProductBar row = Instantiate (prefabRemoveAdsProduct, otherProductContainer, false);
                     row.Load (product);
                 }
                 
             }
             else
             {
-                DefaultStoreProductBar row = Instantiate (prefabProduct, productContainer, false) as DefaultStoreProductBar;
+                DefaultStoreProductBar row = Instantiate (prefabProduct, productContainer, false);
                 row.Load (product);
                 
             }
@@ -113,7 +113,7 @@ public class DefaultStoreWindow : MonoBehaviour {
 
         foreach (HardToSoftProductInfo product in products) {
 
-            DefaultHardToSoftProductBar row = Instantiate (prefabHardToSoftProduct, hardToSoftProductContainer, false) as DefaultHardToSoftProductBar;
+            DefaultHardToSoftProductBar row = Instantiate (prefabHardToSoftProduct, hardToSoftProductContainer, false);
             row.Load (product);
         }
 

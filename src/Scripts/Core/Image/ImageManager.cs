@@ -180,8 +180,8 @@ public class ImageManager : MonoBehaviour
         Debug.Log("[ImageManager] LoadServerVersion");
         foreach (object o in ((ArrayList)datas))
         {
-            var images = (Hashtable)o;
-            SetImageServerVersion(images.getString("category"), images.getString("name"), images.getInt("version"));
+            var image = (Hashtable)o;
+            SetImageServerVersion(image.getString("category"), image.getString("name"), image.getInt("version"));
         }
     }
 
@@ -605,7 +605,7 @@ public class ImageManager : MonoBehaviour
 
             private class CachedImageThreadLoader : FGAsyncTask
             {
-                enum ImageLoaderThreadSate
+                enum ImageLoaderThreadState
                 {
                     LOAD_FROM_DISK,
                     LOAD_FROM_DISK_FINISHED,
@@ -632,18 +632,18 @@ public class ImageManager : MonoBehaviour
                 /**
 				 * State of the processing
 				 */
-                private ImageLoaderThreadSate currentLoadingState;
+                private ImageLoaderThreadState currentLoadingState;
 
 
-                public CachedImageThreadLoader(MonoBehaviour executor, CachedImage imageLoader)
+                public CachedImageThreadLoader(MonoBehaviour executor, CachedImage cachedImage)
                     : base(executor)
                 {
-                    this.cachedImage = imageLoader;
+                    this.cachedImage = cachedImage;
                 }
 
                 protected override void OnAbort()
                 {
-                    this.currentLoadingState = ImageLoaderThreadSate.DONE; //to stop the thread
+                    this.currentLoadingState = ImageLoaderThreadState.DONE; //to stop the thread
                     if (this.pictureRequest != null)
                         this.pictureRequest.Dispose();
 
@@ -663,7 +663,7 @@ public class ImageManager : MonoBehaviour
                 protected override void AsyncThread()
                 {
                     LoadFromHardDisk();
-                    currentLoadingState = ImageLoaderThreadSate.LOAD_FROM_DISK_FINISHED;
+                    currentLoadingState = ImageLoaderThreadState.LOAD_FROM_DISK_FINISHED;
                 }
 
                 /**
@@ -671,14 +671,14 @@ public class ImageManager : MonoBehaviour
 				 */
                 protected override IEnumerator OnMainThread()
                 {
-                    while (currentLoadingState != ImageLoaderThreadSate.DONE)
+                    while (currentLoadingState != ImageLoaderThreadState.DONE)
                     {
                         switch (currentLoadingState)
                         {
-                            case ImageLoaderThreadSate.LOAD_FROM_DISK_FINISHED:
+                            case ImageLoaderThreadState.LOAD_FROM_DISK_FINISHED:
                                 if (imageDataFromDisk == null)
                                 {
-                                    this.currentLoadingState = ImageLoaderThreadSate.LOAD_FROM_WEB;
+                                    this.currentLoadingState = ImageLoaderThreadState.LOAD_FROM_WEB;
 
                                     this.pictureRequest = new WWW(cachedImage.GetNetworkURL());
                                     this.pictureRequest.threadPriority = ThreadPriority.Low;
@@ -688,18 +688,18 @@ public class ImageManager : MonoBehaviour
                                     //Must be used if automatic format detection does not work since it would lead to erasure of asset extension
                                     cachedImage.format = cachedImage.fileName.ToUpper().EndsWith(".PNG") ? "png" : "jpg";
                                     cachedImage.rawImage = imageDataFromDisk;
-                                    this.currentLoadingState = ImageLoaderThreadSate.DONE;
+                                    this.currentLoadingState = ImageLoaderThreadState.DONE;
                                 }
                                 break;
 
-                            case ImageLoaderThreadSate.LOAD_FROM_WEB:
+                            case ImageLoaderThreadState.LOAD_FROM_WEB:
 
                                 yield return pictureRequest;
 
-                                this.currentLoadingState = ImageLoaderThreadSate.LOAD_FROM_WEB_FINISHED;
+                                this.currentLoadingState = ImageLoaderThreadState.LOAD_FROM_WEB_FINISHED;
                                 break;
 
-                            case ImageLoaderThreadSate.LOAD_FROM_WEB_FINISHED:
+                            case ImageLoaderThreadState.LOAD_FROM_WEB_FINISHED:
                                 if (String.IsNullOrEmpty(pictureRequest.error))
                                 {
                                     cachedImage.rawImage = this.pictureRequest.bytes;
@@ -709,7 +709,7 @@ public class ImageManager : MonoBehaviour
                                 }
                                 this.pictureRequest.Dispose();
 
-                                this.currentLoadingState = ImageLoaderThreadSate.DONE;
+                                this.currentLoadingState = ImageLoaderThreadState.DONE;
                                 break;
 
                             default:

@@ -23,11 +23,11 @@ public class ImageVersionManager
     public ImageVersionManager()
     {
     }
-    public int GetImageVersion(string categoryName, string fileNAme)
+    public int GetImageVersion(string categoryName, string fileName)
     {
         Dictionary<string, ImageVersion> categoryImages;
         ImageVersion imageVersion;
-        if (versions.TryGetValue(categoryName, out categoryImages) && (categoryImages.TryGetValue(fileNAme, out imageVersion)))
+        if (versions.TryGetValue(categoryName, out categoryImages) && (categoryImages.TryGetValue(fileName, out imageVersion)))
             return imageVersion.version;
         return -1;
     }

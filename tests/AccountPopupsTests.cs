@@ -29,7 +29,7 @@ public class AccountPopupsTests : SceneTest
         string entered = null;
         PopupEnterCode enter = null;
         enter = PopupEnterCode.Show("Enter code", "From your other device", "OK", "3 groups of 4", () => entered = enter.inputField.text, null);
-        enter.DisplayOfCodeInTheInpuflied(4, 14);
+        enter.DisplayOfCodeInTheInputField(4, 14);
         enter.SetDefaultInput("AB");   // set before any key: formatted from the code typed so far, none
         Host.Click(enter.inputField.gameObject);
         Type(KeyCode.A, KeyCode.B, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.C, KeyCode.D, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.E, KeyCode.F, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.G);
@@ -79,7 +79,7 @@ public class AccountPopupsTests : SceneTest
         Boot();
         int previous = 0;
         PopupEnterCode enter = PopupEnterCode.Show("Enter code", "From your other device", "OK", "", null, () => previous++);
-        enter.DisplayOfCodeInTheInpuflied(4, 14);
+        enter.DisplayOfCodeInTheInputField(4, 14);
         Type(KeyCode.A);
         Assert.Equal("", enter.inputField.text);
         Type(KeyCode.Escape);                            // the field never tapped: no keyboard to close

@@ -130,8 +130,8 @@ namespace SplashRoyale
 
                 foreach (CardInfo currentCardInfo in cardsLocked)
                 {
-                    ShopCardBar cardBarInDeck = Instantiate(prefabCardBar, cardLockedContainer.transform, false);
-                    cardBarInDeck.Init(currentCardInfo, 0, false);
+                    ShopCardBar cardBarLocked = Instantiate(prefabCardBar, cardLockedContainer.transform, false);
+                    cardBarLocked.Init(currentCardInfo, 0, false);
                 }
             }
             else
@@ -307,22 +307,22 @@ namespace SplashRoyale
         {
             float timer = 0;
             float time = .2F;
-            float startPos = fadeIn ? 0 : 1f;
-            float finalPos = fadeIn ? 1 : 0f;
-            chooseACardToReplaceText.alpha = startPos;
+            float startAlpha = fadeIn ? 0 : 1f;
+            float finalAlpha = fadeIn ? 1 : 0f;
+            chooseACardToReplaceText.alpha = startAlpha;
             chooseACardToReplaceText.gameObject.SetActive(!fadeIn);
             while (timer < time)
             {
                 timer += Time.deltaTime;
-                unlockedCardContainer.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));
-                cardUnlockedSeparator.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));
-                chooseACardToReplaceText.alpha = Mathf.Lerp(finalPos, startPos, Mathf.Min(timer / time, 1f));
+                unlockedCardContainer.alpha = Mathf.Lerp(startAlpha, finalAlpha, Mathf.Min(timer / time, 1f));
+                cardUnlockedSeparator.alpha = Mathf.Lerp(startAlpha, finalAlpha, Mathf.Min(timer / time, 1f));
+                chooseACardToReplaceText.alpha = Mathf.Lerp(finalAlpha, startAlpha, Mathf.Min(timer / time, 1f));
 
                 //If we show card in locked container
                 if (cardLockedContainer.transform.childCount > 0)
                 {
-                    cardLockedContainer.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));
-                    cardLockedSeparator.alpha = Mathf.Lerp(startPos, finalPos, Mathf.Min(timer / time, 1f));
+                    cardLockedContainer.alpha = Mathf.Lerp(startAlpha, finalAlpha, Mathf.Min(timer / time, 1f));
+                    cardLockedSeparator.alpha = Mathf.Lerp(startAlpha, finalAlpha, Mathf.Min(timer / time, 1f));
                 }
                 yield return null;
             }

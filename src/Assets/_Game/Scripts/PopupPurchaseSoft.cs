@@ -77,9 +77,9 @@ public class PopupPurchaseSoft : PopupAlert
     /// </summary>
     public static PopupPurchaseSoft Create()
     {
-        PopupPurchaseSoft popupConfirm = (PopupPurchaseSoft)PopupPurchaseSoft.Instantiate(SplashPopupTemplateBehaviour.Instance.defaultPopupPurchaseSoft);
-        popupConfirm.name = "PopupPurchaseSoft";
-        return popupConfirm;
+        PopupPurchaseSoft popup = PopupPurchaseSoft.Instantiate(SplashPopupTemplateBehaviour.Instance.defaultPopupPurchaseSoft);
+        popup.name = "PopupPurchaseSoft";
+        return popup;
     }
 
     //-------------------------------------------------------
@@ -88,9 +88,9 @@ public class PopupPurchaseSoft : PopupAlert
     /// </summary>
     public static PopupPurchaseSoft Show(string title, string message, int _hardAmountToConvert, int _softAmountToReceive, int imageIndex, bool isBestOffer, UnityAction confirmCallback = null, UnityAction closeCallback = null, bool force = false)
     {
-        PopupPurchaseSoft popupConfirm = Create();
-        Show(popupConfirm, title, message, _hardAmountToConvert, _softAmountToReceive, imageIndex, isBestOffer, confirmCallback, closeCallback, force);
-        return popupConfirm;
+        PopupPurchaseSoft popup = Create();
+        Show(popup, title, message, _hardAmountToConvert, _softAmountToReceive, imageIndex, isBestOffer, confirmCallback, closeCallback, force);
+        return popup;
     }
     //-------------------------------------------------------
     private static void Show(PopupPurchaseSoft popup, string title, string message, int _hardAmountToConvert, int _softAmountToReceive, int imageIndex, bool isBestOffer, UnityAction confirmCallback, UnityAction closeCallback, bool force)

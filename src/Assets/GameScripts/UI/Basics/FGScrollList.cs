@@ -49,7 +49,6 @@ public class FGScrollList : MonoBehaviour
         List<Hashtable> dataListLoad = new List<Hashtable>();
         for (int i = 0; i < dataList.Count; i++)
         {
-            Hashtable obj = dataList[i] as Hashtable;
             dataListLoad.Add(dataList[i] as Hashtable);
         }
 
@@ -71,7 +70,6 @@ public class FGScrollList : MonoBehaviour
         List<Hashtable> dataListLoad = new List<Hashtable>();
         for (int i = 0; i < dataList.Count; i++)
         {
-            Hashtable obj = dataList[i] as Hashtable;
             dataListLoad.Add(dataList[i] as Hashtable);
         }
 
@@ -96,7 +94,6 @@ public class FGScrollList : MonoBehaviour
         List<Hashtable> dataListLoad = new List<Hashtable>();
         for (int i = 0; i < dataList.Count; i++)
         {
-            Hashtable obj = dataList[i] as Hashtable;
             dataListLoad.Add(dataList[i] as Hashtable);
         }
 

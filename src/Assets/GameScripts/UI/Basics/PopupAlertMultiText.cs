@@ -20,13 +20,13 @@ public class PopupAlertMultiText : PopupAlert
 
 	public void AddParagraph(int numberParagraph, string textParagraph)
 	{
-		Text sideMenuTemp = Instantiate(textToDuplicate);
-		sideMenuTemp.gameObject.SetActive(true);
-		sideMenuTemp.text = textParagraph;
+		Text paragraphText = Instantiate(textToDuplicate);
+		paragraphText.gameObject.SetActive(true);
+		paragraphText.text = textParagraph;
 		if (paragraphs.Count <= numberParagraph)
-			paragraphs.Insert(numberParagraph, sideMenuTemp);
+			paragraphs.Insert(numberParagraph, paragraphText);
 		else
-			paragraphs[numberParagraph] = sideMenuTemp;
+			paragraphs[numberParagraph] = paragraphText;
 		paragraphs[numberParagraph].transform.SetParent(panelText);
 		paragraphs[numberParagraph].transform.localScale = new Vector3(1, 1, 1);
 		paragraphs.Insert(numberParagraph, null);

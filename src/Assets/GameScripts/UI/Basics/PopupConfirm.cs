@@ -101,12 +101,12 @@ public class PopupConfirm : Popup
 		string negativeText,
         UnityAction positiveCallback,
         UnityAction negativeCallback,
-		bool showNegativeBtnHasCancelBtn,
+		bool showNegativeBtnAsCancelBtn,
         bool force = false,
 		UnityAction closeCallback = null)
 	{
 		PopupConfirm popup = Create();
-		ShowPopup(popup, title, message, positiveText, negativeText, positiveCallback, negativeCallback, showNegativeBtnHasCancelBtn, force, closeCallback);
+		ShowPopup(popup, title, message, positiveText, negativeText, positiveCallback, negativeCallback, showNegativeBtnAsCancelBtn, force, closeCallback);
 		return popup;
 	}
 
@@ -118,12 +118,12 @@ public class PopupConfirm : Popup
 		string negativeText,
         UnityAction positiveCallback,
         UnityAction negativeCallback,
-		bool showNegativeBtnHasCancelBtn,
+		bool showNegativeBtnAsCancelBtn,
         bool force = false,
 		UnityAction closeCallback = null)
 	{
 		PopupConfirm popup = Instantiate(prefabTemplate);
-		ShowPopup(popup, title, message, positiveText, negativeText, positiveCallback, negativeCallback, showNegativeBtnHasCancelBtn, force, closeCallback);
+		ShowPopup(popup, title, message, positiveText, negativeText, positiveCallback, negativeCallback, showNegativeBtnAsCancelBtn, force, closeCallback);
 		return popup;
 	}
 
@@ -135,7 +135,7 @@ public class PopupConfirm : Popup
 		string negativeText,
         UnityAction positiveCallback,
         UnityAction negativeCallback,
-		bool showNegativeBtnHasCancelBtn,
+		bool showNegativeBtnAsCancelBtn,
 		bool force,
 		UnityAction closeCallback)
 	{
@@ -149,7 +149,7 @@ public class PopupConfirm : Popup
 			popup.SetCloseCallback(closeCallback);
 		}
 
-		if (showNegativeBtnHasCancelBtn)
+		if (showNegativeBtnAsCancelBtn)
 		{
 			popup.negativeButton.gameObject.SetActive(false);
 			popup.closeButton.gameObject.SetActive(true);

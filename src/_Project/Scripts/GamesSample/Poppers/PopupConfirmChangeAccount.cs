@@ -32,19 +32,19 @@ using UnityEngine;
          return popup;
      }
  
-     public static PopupConfirmChangeAccount Show(string title, string messageText, string confirmTitleButton, int rankText, string pseudoText, string messageTypeInConfirm, UnityEngine.Events.UnityAction confirmCallBack, UnityEngine.Events.UnityAction closeCallback = null, bool force = false)
+     public static PopupConfirmChangeAccount Show(string title, string messageText, string confirmTitleButton, int rank, string pseudoText, string messageTypeInConfirm, UnityEngine.Events.UnityAction confirmCallBack, UnityEngine.Events.UnityAction closeCallback = null, bool force = false)
      {
          PopupConfirmChangeAccount result = PopupConfirmChangeAccount.Create();
-         Show(result, title, messageText, confirmTitleButton, rankText, pseudoText, messageTypeInConfirm, confirmCallBack, closeCallback, force);
+         Show(result, title, messageText, confirmTitleButton, rank, pseudoText, messageTypeInConfirm, confirmCallBack, closeCallback, force);
          return result;
      }
  
-     private static void Show(PopupConfirmChangeAccount popup, string title, string messageText, string confirmTitleButton, int rankText, string pseudoText, string messageTypeInConfirm, UnityEngine.Events.UnityAction confirmCallBack, UnityEngine.Events.UnityAction closeCallback = null, bool force = false)
+     private static void Show(PopupConfirmChangeAccount popup, string title, string messageText, string confirmTitleButton, int rank, string pseudoText, string messageTypeInConfirm, UnityEngine.Events.UnityAction confirmCallBack, UnityEngine.Events.UnityAction closeCallback = null, bool force = false)
      {
          popup.SetTitle(title);
          popup.SetMessage(messageText);
          popup.SetConfirmText(confirmTitleButton);
-         popup.SetRankText(rankText);
+         popup.SetRankText(rank);
          popup.SetPseudoText(pseudoText);
          popup.SetMessageTypeInConfirm(messageTypeInConfirm);
          popup.SetConfirmCallback(confirmCallBack);

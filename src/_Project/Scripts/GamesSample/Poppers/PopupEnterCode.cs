@@ -26,32 +26,32 @@ using UnityEngine;
          this.messageInfo.text = messageInfo;
      }
  
-     public void DisplayOfCodeInTheInpuflied(int nbLettersGroup, int nbLettersMax)
+     public void DisplayOfCodeInTheInputField(int nbLettersGroup, int nbLettersMax)
      {
          inputField.characterLimit = nbLettersMax;
          inputField.onValueChanged.AddListener((val) => 
          {
-             FormattingInpuflied(nbLettersGroup);
+             FormattingInputField(nbLettersGroup);
          });
      }
  
-     private void FormattingInpuflied(int nbLettersGroup)
+     private void FormattingInputField(int nbLettersGroup)
      {
-         string formattingInpuflied = string.Empty;
+         string formattedCode = string.Empty;
          for (int i = 0; i < codeDisplay.Length; i++)
          {
              if (i < 4 || (i > 4 && i < 8) || (i > 8 && i < 12))
              {
-                 formattingInpuflied += codeDisplay[i];
+                 formattedCode += codeDisplay[i];
              }
              else if (i == 4 || i == 8)
              {
-                 formattingInpuflied += " ";
-                 formattingInpuflied += codeDisplay[i];
+                 formattedCode += " ";
+                 formattedCode += codeDisplay[i];
              }
          }
  
-         inputField.text = formattingInpuflied;
+         inputField.text = formattedCode;
      }
  
      public void ShowKeyboard()

@@ -78,18 +78,18 @@ using UnityEngine;
          buttons[numButton].onClick.AddListener(Close);
      }
  
-     public void AddButton(int nbButtons)
+     public void AddButton(int numButton)
      {
          Button newButton = Instantiate<Button>(buttonToDuplicate);
          newButton.gameObject.SetActive(true);
          newButton.onClick.AddListener(Close);
-         if (buttons.Count <= nbButtons)
-             buttons.Insert(nbButtons, newButton);
+         if (buttons.Count <= numButton)
+             buttons.Insert(numButton, newButton);
          else
-             buttons[nbButtons] = newButton;
-         buttons[nbButtons].transform.SetParent(panelButton);
-         buttons[nbButtons].transform.localScale = new Vector3(1, 1, 1);
-         buttonsCallback.Insert(nbButtons, null);
+             buttons[numButton] = newButton;
+         buttons[numButton].transform.SetParent(panelButton);
+         buttons[numButton].transform.localScale = new Vector3(1, 1, 1);
+         buttonsCallback.Insert(numButton, null);
      }
  
      public void ChangeButtons(Dictionary<string, UnityEngine.Events.UnityAction> buttonCallBack)

@@ -57,7 +57,7 @@ public sealed partial class SplashScene
         Game.BlockedZone = Ui("BlockedZone", ui, (min.x + max.x) / 2, (3 * max.y + min.y) / 4, max.x - min.x, (max.y - min.y) / 2);
         Grid.BlockedZone = Game.BlockedZone;
 
-        Player.HandParent = Layout(Ui("Hand", ui, 600, 170, 900, 260), 4, 220, 0);
+        Player.HandParent = Layout(Ui("Hand", ui, 600, 170, 900, 260), GameConstants.HAND_SIZE, 220, 0);
         Player.NextCardImage = Ui<Image>("NextCard", ui, 70, 170, 100, 130);
         Player.NextCardCost = Label("NextCardCost", Player.NextCardImage.transform, "");
         Player.ResourceText = Ui<Text>("Resources", ui, 60, 20, 100, 40);

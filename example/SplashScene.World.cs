@@ -256,8 +256,8 @@ public sealed partial class SplashScene
         AlertArea bottomAlert = Zone<AlertArea>("BottomAlertArea", arena, 2f - end, 4f, 0);
         bottomAlert.Team = TEAM.BOTTOM_TEAM;
 
-        GameObject gameObject = Root("GameManager");
-        Game = gameObject.AddComponent<GameManager>();
+        GameObject gameManagerObject = Root("GameManager");
+        Game = gameManagerObject.AddComponent<GameManager>();
         Set(Game, "topArea", top);
         Set(Game, "bottomArea", bottom);
         Set(Game, "topAlertArea", topAlert);
@@ -278,11 +278,11 @@ public sealed partial class SplashScene
         Game.aiRefillTime = 1f;
         Game.eventSystem = EventSystem;
 
-        Player = Go("Player", gameObject.transform).AddComponent<PlayerHuman>();
+        Player = Go("Player", gameManagerObject.transform).AddComponent<PlayerHuman>();
         Player.Team = TEAM.BOTTOM_TEAM;
         Player.SplashColor = GameConstants.SplashColor.BLUE;
         Player.Deck = Player.gameObject.AddComponent<Deck>();
-        Ai = Go("Opponent", gameObject.transform).AddComponent<PlayerAi>();
+        Ai = Go("Opponent", gameManagerObject.transform).AddComponent<PlayerAi>();
         Ai.Team = TEAM.TOP_TEAM;
         Ai.SplashColor = GameConstants.SplashColor.ORANGE;
         Ai.isPlaying = true;

@@ -86,7 +86,7 @@ public class MatchTests : MatchScene
         Assert.True(Scene.Database.Initialized);
         Assert.Equal(12, Scene.Database.Cards.Count);
         Assert.Equal(Enumerable.Range(1, 8), Scene.Database.UnlockedCards.Keys.OrderBy(id => id));
-        Assert.Equal(8, Scene.Database.CardsInDeck.Count);
+        Assert.Equal(GameConstants.DECK_SIZE, Scene.Database.CardsInDeck.Count);
         Assert.Equal(new[] { "100", "5", "0" }, new[] { Scene.SoftText.text, Scene.HardText.text, Scene.VictoriesText.text });
         Assert.Empty(Errors);
     }
@@ -184,8 +184,8 @@ public class MatchTests : MatchScene
     public void G5_Combat()
     {
         StartMatch(aiPlays: false);
-        Scene.Player.SetResources(10);
-        Scene.Ai.SetResources(10);
+        Scene.Player.SetResources(GameConstants.RESOURCE_MAX);
+        Scene.Ai.SetResources(GameConstants.RESOURCE_MAX);
         Unit towerHit = (Unit)Scene.Ai.SpawnCard(CardNamed("Ink Tower"), new Vector3(2, 0, 3));
         Unit towerMissed = (Unit)Scene.Ai.SpawnCard(CardNamed("Ink Tower"), new Vector3(-2, 0, 3));
         Scene.Player.SpawnCard(CardNamed("Squid Trio"), new Vector3(0, 0, -7));
@@ -209,8 +209,8 @@ public class MatchTests : MatchScene
     public void G6_Paint()
     {
         StartMatch(aiPlays: false);
-        Scene.Player.SetResources(10);
-        Scene.Ai.SetResources(10);
+        Scene.Player.SetResources(GameConstants.RESOURCE_MAX);
+        Scene.Ai.SetResources(GameConstants.RESOURCE_MAX);
         Scene.Player.SpawnCard(CardNamed("Catapult"), new Vector3(0, 0, 4));
         Host.Run(3);
         CountPaint();

@@ -69,7 +69,7 @@ public class ProgressTests : SceneTest
         Assert.Equal(2, db.CardLevels[2]);
         Assert.True(db.IsCardUnlocked(9));
         Assert.Equal(9, db.CardsInDeck[0]);
-        Assert.Equal(8, db.CardsInDeck.Count);
+        Assert.Equal(GameConstants.DECK_SIZE, db.CardsInDeck.Count);
         Assert.Equal(1, Scene.Game.GamesCount);
         Assert.InRange((DateTime.UtcNow - Scene.Game.LastGameTime).TotalSeconds, 0, 60);
         GameSnapshot matchMaker = new GameSnapshot();
@@ -132,7 +132,7 @@ public class ProgressTests : SceneTest
         int[] rebuilt = { 1, 2, 3, 4, 5, 6, 7, 8 };
         GameSnapshot save = new GameSnapshot();
         db.Save(save);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < GameConstants.DECK_SIZE; i++)
         {
             save.CardsInDeck[i] = 8 - i;
         }
@@ -204,7 +204,7 @@ public class ProgressTests : SceneTest
         Host.Run(0.3f);
         Host.Click(deck[7].gameObject);
         Host.Run(0.5f);
-        Assert.Equal(new[] { 8, 9, 3, 4, 5, 6, 7, 1 }, Enumerable.Range(0, 8).Select(i => db.CardsInDeck[i]));
+        Assert.Equal(new[] { 8, 9, 3, 4, 5, 6, 7, 1 }, Enumerable.Range(0, GameConstants.DECK_SIZE).Select(i => db.CardsInDeck[i]));
         Assert.Empty(Errors);
     }
 

@@ -119,8 +119,8 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Cloner.InitDefaults(so);
-            Host.Send2(so, "Awake");
-            Host.Send2(so, "OnEnable");
+            Host.Send(so, "Awake");
+            Host.Send(so, "OnEnable");
             return so;
         }
     }

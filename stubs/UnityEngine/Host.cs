@@ -261,7 +261,7 @@ namespace UnityEngine
                 parent?.ChildrenChanged();
                 return;
             }
-            if (obj is ScriptableObject so) Send2(so, "OnDestroy");
+            if (obj is ScriptableObject so) Send(so, "OnDestroy");
             obj.destroyed = true;
         }
 
@@ -274,7 +274,7 @@ namespace UnityEngine
         }
 
         // Messages to a ScriptableObject (Awake, OnEnable, OnDestroy).
-        internal static void Send2(ScriptableObject target, string name)
+        internal static void Send(ScriptableObject target, string name)
         {
             MethodInfo m = null;
             for (Type t = target.GetType(); m == null && t != typeof(ScriptableObject); t = t.BaseType)

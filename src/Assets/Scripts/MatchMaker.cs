@@ -127,7 +127,7 @@ namespace SplashRoyale {
             ProfileAI profile = rules[currentProfileIndex].profileAI;
 
             List<CardInfo> cardsInDeck                  = new List<CardInfo>();
-            List<CardInfo> cardsOutOfDeck             = new List<CardInfo>();
+            List<CardInfo> cardsOutOfDeck                = new List<CardInfo>();
 
             // Generate List of card for our AI
 
